@@ -262,9 +262,8 @@ namespace talreZo
 					
 					// data from reader0, original column types not converted to text
 					int nRows = 0;
-					// reader0 is one row behind reader1 because of the header read above. With the
-					// && condition, the loop stops when either reader runs out, so the last row of
-					// reader0 is never written.
+					// reader0 skips the header row too, so both readers stay on the same row.
+					reader0.Read();
 					while(reader0.Read() && reader1.Read())
 					{
 						buffer.Length = 0;
