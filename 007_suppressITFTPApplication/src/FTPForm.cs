@@ -55,7 +55,9 @@ namespace suppressITFTPApplication
             ParameterizedThreadStart ftpThreadStart = new ParameterizedThreadStart(UploadFTPFile);
             m_uploadThread = new Thread(ftpThreadStart);
             // The upload starts as soon as the form is constructed, on a separate thread. All
-            // control updates from it go through Invoke.
+            // control updates from it go through Invoke, which needs the window handle, so it is
+            // created first.
+            IntPtr handle = this.Handle;
             m_uploadThread.Start(ftpThreadArgs);
         }
 
@@ -464,7 +466,7 @@ namespace suppressITFTPApplication
                 }
                 else
                 {
-                    newFilename = newFilename + splitStr[i] + ".";
+                    newFilename = newFilename + splitStr[i] + (i < strLength - 2 ? "." : "");
                 }
             }
             return newFilename;
