@@ -556,7 +556,8 @@ namespace addressing
                     m_gbSettings.ProcessType = (APIConfiguration.ProcessTypes)Enum.Parse(typeof(APIConfiguration.ProcessTypes), processType);
                     // This adds to the output columns built by LoadDatabaseSettings, so
                     // LoadConfiguration must load the database settings before the API settings.
-                    if (m_gbSettings.ProcessType == APIConfiguration.ProcessTypes.AddressCorrection)
+                    // A server has no database settings.
+                    if (m_databaseSettings != null && m_gbSettings.ProcessType == APIConfiguration.ProcessTypes.AddressCorrection)
                     {
                         var nameScoreCol = new OutputColumn();
                         nameScoreCol.ColumnName = FieldDictionary.NameScoreColumnName;

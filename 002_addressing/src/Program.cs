@@ -263,7 +263,7 @@ using CapClAsm;
                 {
 
                     names = new NamesAndWordsClass();
-                    names.Initialize("", Country.coUnitedKingdom);
+                    names.Initialize("", matchIT.Country.coUnitedKingdom);
                     engine = new EngineClass();
                     engine.Initialize(names);
 

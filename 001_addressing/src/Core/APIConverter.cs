@@ -1,6 +1,6 @@
 using System;
 using addressing.APIConfiguration.Validation;
-using addressing.APIConfiguration.FieldDictionary;
+using static addressing.APIConfiguration.FieldDictionary;
 using addressing.DataAccess;
 
 namespace addressing.Core

@@ -1,4 +1,4 @@
-using addressing.APIConfiguration.FieldDictionary;
+using static addressing.APIConfiguration.FieldDictionary;
 using addressing.APIConfiguration.Validation;
 
 

@@ -488,7 +488,7 @@ namespace addressing.Core
                 }
 
                 GenerateErrorCode(address);
-                address.OutputTigerData = m_config.JallavikSettings.TigerData.Enabled;
+                address.OutputTigerData = m_config.DatatechSettings.TigerData.Enabled;
 
                 return true;
             }

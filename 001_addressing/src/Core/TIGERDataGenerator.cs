@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using addressing.APIConfiguration.DatatechConfiguration;
+using static addressing.APIConfiguration.DatatechConfiguration;
 using CSTiger;
 using System.IO;
 using addressing.APIConfiguration;
-using addressing.APIConfiguration.FieldDictionary;
+using static addressing.APIConfiguration.FieldDictionary;
 using addressing.Core;
 using addressing.Scoring;
 
