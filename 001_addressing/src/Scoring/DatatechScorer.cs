@@ -1,3 +1,6 @@
+using System;
+using addressing.Core;
+
 namespace addressing.Scoring
 {
 	/// <summary>
@@ -6,8 +9,13 @@ namespace addressing.Scoring
 	public class DatatechScorer : Scorer
 	{
 		public DatatechScorer(Statistics stats)
-			: base(stats)
+			: base(stats, API.US)
 		{
+		}
+
+		protected override void Evaluate(Address address)
+		{
+			throw new NotImplementedException("US scoring is added by \"addressing 5/8\".");
 		}
 	}
 }

@@ -1,10 +1,10 @@
-using System;
 using addressing.Core;
 
 namespace addressing.Scoring
 {
 	/// <summary>
-	/// Decides how well an engine's result passes. One scorer serves every processor thread.
+	/// Decides how well an engine's result passes, and counts the outcomes. One scorer serves
+	/// every processor thread, so it keeps no state of its own.
 	/// </summary>
 	public abstract class Scorer
 	{
@@ -26,27 +26,47 @@ namespace addressing.Scoring
 			DeliveryPoint
 		}
 
+		/// <summary>
+		/// The quality of a result, in rising order for each engine.
+		/// </summary>
 		public enum ScoreLevels
 		{
 			None,
+			GB_Partial,
+			GB_AboveAverage,
+			GB_Good,
 			GB_Verified
 		}
 
 		protected readonly Statistics m_stats;
+		private readonly API m_api;
 
-		protected Scorer(Statistics stats)
+		protected Scorer(Statistics stats, API api)
 		{
 			m_stats = stats;
+			m_api = api;
 		}
 
-		public virtual void Score(Address address)
+		/// <summary>
+		/// Sets the address's score and passing levels from the engine's output.
+		/// </summary>
+		public void Score(Address address)
 		{
-			throw new NotImplementedException("Scoring is added by \"addressing 3/8\".");
+			Evaluate(address);
+			m_stats.Count(m_api, address.ScoreInfo.PassingLevel);
 		}
 
-		public virtual void Fail(Address address, string message)
+		/// <summary>
+		/// The address could not be processed: it passes at no level.
+		/// </summary>
+		public void Fail(Address address, string message)
 		{
-			throw new NotImplementedException("Scoring is added by \"addressing 3/8\".");
+			address.ScoreInfo.PassingLevel = PassingLevels.None;
+			address.ScoreInfo.ScoreLevel = ScoreLevels.None;
+			address.ScoreInfo.VerifiedLevel = VerifiedLevels.Unknown;
+			m_stats.CountFailure(m_api);
 		}
+
+		protected abstract void Evaluate(Address address);
 	}
 }

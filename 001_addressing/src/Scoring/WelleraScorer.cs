@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using addressing.Core;
 
 namespace addressing.Scoring
 {
@@ -12,11 +14,16 @@ namespace addressing.Scoring
 		private readonly Dictionary<string, int> m_minimumVerificationLevelPerCountry;
 
 		public WelleraScorer(Statistics stats, bool intelligentScoring, int minimumVerificationLevel, Dictionary<string, int> minimumVerificationLevelPerCountry)
-			: base(stats)
+			: base(stats, API.International)
 		{
 			m_intelligentScoring = intelligentScoring;
 			m_minimumVerificationLevel = minimumVerificationLevel;
 			m_minimumVerificationLevelPerCountry = minimumVerificationLevelPerCountry;
+		}
+
+		protected override void Evaluate(Address address)
+		{
+			throw new NotImplementedException("International scoring is added by \"addressing 6/8\".");
 		}
 	}
 }
