@@ -105,7 +105,7 @@ namespace Tests
             Assert.Equal(40, output.MailFormatOutputColumns.Address1Column.MaxColumnWidth);
             Assert.True(output.CompanyDefinedInOutput);
             Assert.Equal(new[] { "Organization", "Department" }, output.OutputColumns[0].CorrectedMappings);
-            Assert.Equal(new[] { "Company", "Line1", "Line2", "Town", "Postcode", "AddressingEngine", "ErrorCode", "AddressScore", "PafDescription", "PafDescriptionExtra", "UpdateLevel" },
+            Assert.Equal(new[] { "Company", "Line1", "Line2", "Town", "Postcode", "AddressingEngine", "ErrorCode", "AddressScore", "PafDescription", "PafDescriptionExtra", "UpdateLevel", "NameScore", "NameFlags" },
                 output.OutputColumns.ConvertAll(c => c.ColumnName));
             Assert.Equal("dbo.JobProgress", output.ProgressTableName);
             Assert.Equal("dbo.JobFaults", output.FaultsTableName);
@@ -157,7 +157,7 @@ namespace Tests
             Assert.Equal(DatabaseConfiguration.DatabaseTypes.FoxProDBF, cfg.DatabaseSettings.DatabaseType);
             Assert.Equal(Path.Combine(temp, "Import.txt"), cfg.DatabaseSettings.BulkImportFilePath);
             Assert.Equal("dbo.Progress", cfg.DatabaseSettings.OutputSettings.ProgressTableName);
-            Assert.Equal(new[] { "postcode", "AddressingEngine", "ErrorCode", "AddressScore", "PafFlag", "PafDescription", "UpdateLevel", "NameScore", "NameFlags" },
+            Assert.Equal(new[] { "postcode", "AddressingEngine", "ErrorCode", "AddressScore", "PafFlag", "PafDescription", "UpdateLevel" },
                 cfg.DatabaseSettings.OutputSettings.OutputColumns.ConvertAll(c => c.ColumnName));
             Assert.Equal(API.Unknown, cfg.CommonAPISettings.DefaultAPI);
             Assert.Equal(1, cfg.CommonAPISettings.ThreadCount);

@@ -124,6 +124,7 @@ namespace Tests
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
             var p = Process.Start(psi);
             Thread.Sleep(3000);
+            Keys("search --onlyvisible --name DataImport windowfocus");
             return p;
         }
 

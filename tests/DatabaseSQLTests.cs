@@ -83,8 +83,8 @@ namespace Tests
 
             Assert.Equal(new[]
             {
-                "C1|ACME LIMITED|1 HIGH STREET||LEEDS|LS1 1AB|UK|PREMA====VVVV|105|Address|DeliveryPoint|GB_Verified|1 HIGH STREET|||||LS1 1AB",
-                "C2|Bolt plc|2 Low Rd|Flat 3|York|YO1 2BB|UK|||None|Unknown|None|Bolt plc|2 Low Rd|Flat 3|York||YO1 2BB",
+                "C1|ACME LIMITED|1 HIGH STREET||LEEDS|LS1 1AB|UK|PREMA====VVVV|105|Address|DeliveryPoint|GB_Verified|||1 HIGH STREET|||||LS1 1AB",
+                "C2|Bolt plc|2 Low Rd|Flat 3|York|YO1 2BB|UK|||None|Unknown|None|||Bolt plc|2 Low Rd|Flat 3|York||YO1 2BB",
             }, Sqlite.Rows(Db, "SELECT * FROM CustomersOut ORDER BY CustID"));
             Assert.Equal(new[] { "7|<Progress records=\"3\" total=\"3\" />" }, Sqlite.Rows(Db, "SELECT * FROM ProgressLog"));
             Assert.False(File.Exists(Path.Combine(m_dir, "Import.txt")));

@@ -557,7 +557,7 @@ namespace addressing
                     // This adds to the output columns built by LoadDatabaseSettings, so
                     // LoadConfiguration must load the database settings before the API settings.
                     // A server has no database settings.
-                    if (m_databaseSettings != null && m_gbSettings.ProcessType == APIConfiguration.ProcessTypes.AddressCorrection)
+                    if (m_databaseSettings != null && m_gbSettings.ProcessType == APIConfiguration.ProcessTypes.NameCorrection)
                     {
                         var nameScoreCol = new OutputColumn();
                         nameScoreCol.ColumnName = FieldDictionary.NameScoreColumnName;

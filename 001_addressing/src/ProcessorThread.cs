@@ -140,7 +140,7 @@ namespace addressing
 
 		public void Finish()
 		{
-			if (m_thread.ThreadState == ThreadState.Running)
+			if (m_thread.IsAlive)
             {
                 m_thread.Join();
             }

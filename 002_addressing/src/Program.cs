@@ -236,8 +236,11 @@ using CapClAsm;
                 string path = errorFilePath ?? Path.Combine(matchIT ? Configuration.GetCurrentFolder() : Configuration.GetTempFolder(), "ErrorLog.txt");
                 ProgressLog.LogMessageToFile(path, b.ToString());
 
-                if (ex.Message.Contains("fatal exception test"))
-                    return FATAL_EXIT_CODE;
+                for (Exception innerEx = ex; innerEx != null; innerEx = innerEx.InnerException)
+                {
+                    if (innerEx.Message.Contains("fatal exception test"))
+                        return FATAL_EXIT_CODE;
+                }
 
                 return 1;
             }

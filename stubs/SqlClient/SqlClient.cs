@@ -142,7 +142,7 @@ namespace System.Data.SqlClient
 		private int BulkInsert(string table, string file)
 		{
 			int rows = 0;
-			using (SqliteTransaction transaction = m_connection.m_connection.BeginTransaction(true))
+			using (SqliteTransaction transaction = m_connection.m_connection.BeginTransaction(IsolationLevel.ReadCommitted))
 			{
 				foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
 				{

@@ -18,7 +18,6 @@ namespace addressing.DataAccess
 	public class DatabaseSQL : Database
 	{
 		private const int BLOCK_SIZE = 1000;
-		private const string PROGRESS_STARTED = "1";
 
 		private readonly Configuration m_config;
 		private readonly DatabaseConfiguration m_settings;
@@ -82,7 +81,8 @@ namespace addressing.DataAccess
 				Execute(string.Format("CREATE TABLE {0} ([UniqueRef] NVARCHAR(255) NOT NULL)", faults));
 			}
 
-			m_bulkWriter = new StreamWriter(m_settings.BulkImportFilePath, false, new UTF8Encoding(false));
+			// The server reads the file while it is open here.
+			m_bulkWriter = new StreamWriter(new FileStream(m_settings.BulkImportFilePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite), new UTF8Encoding(false));
 
 			Table main = MainTable;
 			string uniqueRef = string.Format("{0}.[{1}]", GetFormattedTableName(main.TableName), main.UniqueRefColumn);
@@ -123,9 +123,10 @@ namespace addressing.DataAccess
 		}
 
 		/// <summary>
-		/// fatal 1: the record is begun; isFatalRecord tells whether an earlier run began it and
-		/// died, and the record goes to the faults table. fatal 0: the record is done; it counts as
-		/// done once its row is loaded, in blocks (the first block is the first record).
+		/// The progress table holds a record's state: 1 begun, 2 sent, 0 done (its row loaded, in
+		/// blocks; the first block is the first record). fatal 1: the record is begun, and
+		/// isFatalRecord tells whether an earlier run began it and died on it (the record then goes
+		/// to the faults table). fatal 0: the record is sent.
 		/// </summary>
 		public override void LogRecord(string uniqueRef, int fatal, ref bool isFatalRecord)
 		{
@@ -134,18 +135,23 @@ namespace addressing.DataAccess
 			{
 				if (fatal == 1)
 				{
-					using (SqlCommand command = new SqlCommand(string.Format("SELECT COUNT(*) FROM {0} WHERE [UniqueRef] = @ref AND [Status] = 1", progress), m_writeConnection))
+					object state;
+					using (SqlCommand command = new SqlCommand(string.Format("SELECT [Status] FROM {0} WHERE [UniqueRef] = @ref", progress), m_writeConnection))
 					{
 						command.Parameters.AddWithValue("@ref", uniqueRef);
-						isFatalRecord = Convert.ToInt32(command.ExecuteScalar()) > 0;
+						state = command.ExecuteScalar();
 					}
+					isFatalRecord = state != null && Convert.ToInt32(state) == 1;
 					if (isFatalRecord)
 						Execute(string.Format("INSERT INTO {0} ([UniqueRef]) VALUES (@ref)", GetFormattedTableName(m_settings.OutputSettings.FaultsTableName)), uniqueRef);
+					else if (state != null)
+						Execute(string.Format("UPDATE {0} SET [Status] = 1 WHERE [UniqueRef] = @ref", progress), uniqueRef);
 					else
-						Execute(string.Format("INSERT INTO {0} ([UniqueRef], [Status]) VALUES (@ref, " + PROGRESS_STARTED + ")", progress), uniqueRef);
+						Execute(string.Format("INSERT INTO {0} ([UniqueRef], [Status]) VALUES (@ref, 1)", progress), uniqueRef);
 				}
 				else
 				{
+					Execute(string.Format("UPDATE {0} SET [Status] = 2 WHERE [UniqueRef] = @ref", progress), uniqueRef);
 					m_finishedRefs.Add(uniqueRef);
 					if (!m_firstBlockProcessed || m_bufferedRows >= BLOCK_SIZE)
 						LoadBlock();
