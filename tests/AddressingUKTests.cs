@@ -98,8 +98,9 @@ namespace Tests
             var release = new ManualResetEvent(false);
             var holder = new Thread(() =>
             {
-                using (var mutex = new Mutex(true, "AddressingCancellationMutex_" + Process.GetCurrentProcess().Id))
+                using (var mutex = new Mutex(false, "AddressingCancellationMutex_" + Process.GetCurrentProcess().Id))
                 {
+                    mutex.WaitOne();
                     held.Set();
                     release.WaitOne();
                     mutex.ReleaseMutex();

@@ -113,7 +113,7 @@ namespace Tests
         {
             foreach (string key in keys)
             {
-                Process.Start("xdotool", key).WaitForExit();
+                Process.Start(new ProcessStartInfo("xdotool", key) { UseShellExecute = false }).WaitForExit();
                 Thread.Sleep(300);
             }
         }
@@ -124,7 +124,6 @@ namespace Tests
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
             var p = Process.Start(psi);
             Thread.Sleep(3000);
-            Keys("search --onlyvisible --name DataImport windowfocus");
             return p;
         }
 
@@ -136,7 +135,10 @@ namespace Tests
                 // Browse for the input, type the output, then Run.
                 Keys("key Tab Tab", "key space");
                 Thread.Sleep(1500);
-                Keys("type " + Run.Data("sample.xlsx"), "key Return", "search --onlyvisible --name DataImport windowfocus", "key shift+Tab", "type " + Out, "key Tab Tab Tab Tab", "key space");
+                Keys("type " + Run.Data("sample.xlsx"), "key Return", "sleep 3");
+                // The X focus is lost with the dialog, so the keys are sent to the form.
+                const string form = "search --onlyvisible --name ^DataImport$ ";
+                Keys(form + "windowfocus", form + "key --window %1 shift+Tab", form + "type --window %1 " + Out, form + "key --window %1 Tab Tab Tab Tab", form + "key --window %1 space");
                 for (int i = 0; i < 50 && !File.Exists(Out + ".complete"); i++)
                     Thread.Sleep(100);
                 Keys("key Return");

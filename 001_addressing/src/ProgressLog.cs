@@ -81,7 +81,7 @@ namespace addressing
 					// finish.
 					while (Environment.TickCount - startTime < 15000)
 					{
-						if (Interlocked.CompareExchange(ref m_logging, 1, 0) == 1)
+						if (Interlocked.CompareExchange(ref m_logging, 1, 0) == 0)
 						{
 							break;
 						}
