@@ -121,9 +121,10 @@ namespace Tests
             string store = Path.Combine(run.Dir, "exceptions_3.txt");
             Assert.Equal("Error processing record 'X005' - The supplied address was empty.\n", File.ReadAllText(store).Replace("\r", ""));
 
-            // The next run reports the stored exceptions and removes the store.
-            run.Process(run.Load());
-            Assert.StartsWith("COMPLETE\nExceptions (1)\nError processing record 'X005'", run.Progress);
+            // The next run reports the stored exceptions and removes the store. (Its own progress
+            // file: the cancelled run's timer still runs in this process.)
+            run.Process(run.Load(edit: x => x.Replace("Progress.txt", "Progress2.txt")));
+            Assert.StartsWith("COMPLETE\nExceptions (1)\nError processing record 'X005'", File.ReadAllText(Path.Combine(run.Dir, "Progress2.txt")).Replace("\r", ""));
             Assert.False(File.Exists(store));
         }
 

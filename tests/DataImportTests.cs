@@ -109,11 +109,17 @@ namespace Tests
             Assert.Equal("old", Status);
         }
 
-        private static void Keys(params string[] keys)
+        // The window runs on its own display: the test process's own windows take the keyboard
+        // focus of a shared one.
+        private readonly string m_display = Run.Display();
+
+        private void Keys(params string[] keys)
         {
             foreach (string key in keys)
             {
-                Process.Start(new ProcessStartInfo("xdotool", key) { UseShellExecute = false }).WaitForExit();
+                var psi = new ProcessStartInfo("xdotool", key) { UseShellExecute = false };
+                psi.EnvironmentVariables["DISPLAY"] = m_display;
+                Process.Start(psi).WaitForExit();
                 Thread.Sleep(300);
             }
         }
@@ -122,6 +128,7 @@ namespace Tests
         {
             var psi = new ProcessStartInfo("mono", "\"" + Run.Exe("DataImport") + "\" " + args) { UseShellExecute = false, WorkingDirectory = m_dir };
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
+            psi.EnvironmentVariables["DISPLAY"] = m_display;
             var p = Process.Start(psi);
             Thread.Sleep(3000);
             return p;
@@ -132,15 +139,18 @@ namespace Tests
         {
             using (var p = Gui("/GUI"))
             {
-                // Browse for the input, type the output, then Run.
-                Keys("key Tab Tab", "key space");
-                Thread.Sleep(1500);
-                Keys("type " + Run.Data("sample.xlsx"), "key Return", "sleep 3");
-                // The X focus is lost with the dialog, so the keys are sent to the form.
+                // Type the output, browse for the input, then Run.
+                Keys("key Tab", "type " + Out, "key Tab", "key space", "sleep 1.5");
+                Keys("type " + Run.Data("sample.xlsx"), "key Return", "sleep 2");
+                // The X focus goes with the dialog, so the keys for Run are sent to the form, again
+                // until they arrive.
                 const string form = "search --onlyvisible --name ^DataImport$ ";
-                Keys(form + "windowfocus", form + "key --window %1 shift+Tab", form + "type --window %1 " + Out, form + "key --window %1 Tab Tab Tab Tab", form + "key --window %1 space");
-                for (int i = 0; i < 50 && !File.Exists(Out + ".complete"); i++)
-                    Thread.Sleep(100);
+                for (int attempt = 0; attempt < 5 && !File.Exists(Out + ".complete"); attempt++)
+                {
+                    Keys(form + "windowfocus", form + "key --window %1 Tab Tab Tab space");
+                    for (int i = 0; i < 30 && !File.Exists(Out + ".complete"); i++)
+                        Thread.Sleep(100);
+                }
                 Keys("key Return");
                 Assert.False(p.HasExited);
                 p.Kill();
