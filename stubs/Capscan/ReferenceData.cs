@@ -160,7 +160,7 @@ namespace CapClAsm
 				double street = Similarity(record["Street"], inStreet);
 				bool postcode = inPostcode != "" && Compact(record["Postcode"]) == Compact(inPostcode);
 				bool town = inTown != "" && Same(record["PostTown"], inTown);
-				if (street == 0 && !(premise && postcode))
+				if (street == 0 && !(premise && (postcode || town)))
 					continue;
 				if (street == 0 && !postcode && !town)
 					continue;
@@ -190,7 +190,7 @@ namespace CapClAsm
 			result.Street = true;
 			result.MatchLevel = premiseMatched ? (inOrganisation != "" && Same(best["Organisation"], inOrganisation) ? '4' : '3') : '2';
 			int score = premiseMatched ? 100 : 60;
-			if (streetMatch < 1)
+			if (inStreet != "" && streetMatch < 1)
 				score -= 10;
 			if (inPostcode != "" && Compact(best["Postcode"]) != Compact(inPostcode))
 				score -= 15;

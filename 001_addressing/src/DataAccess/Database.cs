@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using addressing.Core;
 using addressing.APIConfiguration;
+using addressing.Scoring;
 
 namespace addressing.DataAccess
 {
@@ -205,6 +206,116 @@ namespace addressing.DataAccess
 			{
 				return sb.ToString();
 			}
+		}
+
+		/// <summary>
+		/// The output table's columns and their widths: the unique reference, the output columns,
+		/// then the TIGER columns when they are appended and the mailing format columns.
+		/// </summary>
+		protected List<KeyValuePair<string, int>> GetOutputColumns(Configuration config, bool appendTigerColumns)
+		{
+			DatabaseConfiguration.OutputConfiguration output = config.DatabaseSettings.OutputSettings;
+			List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
+			Table main = config.DatabaseSettings.SourceSettings.Tables.Find(t => t.JoinToTableName == null);
+			columns.Add(new KeyValuePair<string, int>(main.UniqueRefColumn, 255));
+			foreach (OutputColumn column in output.OutputColumns)
+				columns.Add(new KeyValuePair<string, int>(column.ColumnName, 4000));
+			if (appendTigerColumns)
+			{
+				foreach (var tiger in config.DatatechSettings.TigerData.TigerDataColumns)
+					if (tiger.Value.Enabled)
+						columns.Add(new KeyValuePair<string, int>("TIGER_" + tiger.Key, tiger.Value.ColumnWidth));
+			}
+			if (output.UseMailFormat)
+			{
+				foreach (DatabaseConfiguration.MailFormatColumn column in MailFormatColumns(output))
+					columns.Add(new KeyValuePair<string, int>(column.ColumnName, column.MaxColumnWidth));
+			}
+			return columns;
+		}
+
+		/// <summary>
+		/// The output row of an address, in the order of GetOutputColumns. A corrected address gives
+		/// its corrected mappings; one passed at postcode level only its postcode and what follows
+		/// it; a failed one its source values.
+		/// </summary>
+		protected List<string> GetOutputRow(Configuration config, Address address, API api, bool appendTigerColumns)
+		{
+			DatabaseConfiguration.OutputConfiguration output = config.DatabaseSettings.OutputSettings;
+			List<string> values = new List<string>();
+			values.Add(address.UniqueRef);
+			Scorer.PassingLevels level = address.ScoreInfo.PassingLevel;
+			bool corrected = level == Scorer.PassingLevels.Address || level == Scorer.PassingLevels.Individual;
+			foreach (OutputColumn column in output.OutputColumns)
+			{
+				if (column.ColumnName == FieldDictionary.AddressingEngineColumnName)
+					values.Add(APIConverter.APIToString(api));
+				else if (column.ColumnName == FieldDictionary.ErrorCodeColumnName)
+					values.Add(address.GetOutputElement(FieldDictionary.AddressField.ErrorCode));
+				else if (column.ColumnName == FieldDictionary.AddressScoreColumnName)
+					values.Add(address.GetOutputElement(FieldDictionary.AddressField.Score));
+				else if (column.ColumnName == FieldDictionary.PafFlagColumnName)
+					values.Add(corrected ? "Y" : "N");
+				else if (column.ColumnName == FieldDictionary.PafDescColumnName)
+					values.Add(level.ToString());
+				else if (column.ColumnName == FieldDictionary.PafDescExtraColumnName)
+					values.Add(address.ScoreInfo.VerifiedLevel.ToString());
+				else if (column.ColumnName == FieldDictionary.UpdateLevelColumnName)
+					values.Add(address.ScoreInfo.ScoreLevel.ToString());
+				else if (column.ColumnName == FieldDictionary.NameScoreColumnName)
+					values.Add(address.GetOutputElement(FieldDictionary.AddressField.NameScore));
+				else if (column.ColumnName == FieldDictionary.NameFlagsColumnName)
+					values.Add(address.GetOutputElement(FieldDictionary.AddressField.NameFlags));
+				else if (corrected)
+					values.Add(GetAllCorrectedMappings(address, column));
+				else if (level == Scorer.PassingLevels.Postcode)
+					values.Add(GetCorrectedMappingsExclude(address, column, FieldDictionary.AddressField.Address1, FieldDictionary.AddressField.Postcode));
+				else
+					values.Add(address.GetInputElement(column.SourceMapping.ToLower()));
+			}
+
+			if (appendTigerColumns)
+			{
+				foreach (var tiger in config.DatatechSettings.TigerData.TigerDataColumns)
+				{
+					if (tiger.Value.Enabled)
+						values.Add(Truncate(address.OutputTigerData ? address.GetOutputElement("TIGER_" + tiger.Key) : "", tiger.Value.ColumnWidth));
+				}
+			}
+
+			if (output.UseMailFormat)
+			{
+				// The non-empty address lines, corrected or from the source, then the postcode.
+				List<string> lines = new List<string>();
+				if (corrected)
+				{
+					for (FieldDictionary.AddressField field = FieldDictionary.AddressField.Address1; field <= FieldDictionary.AddressField.Address12; field++)
+						lines.Add(address.GetOutputElement(field));
+				}
+				else
+				{
+					foreach (string name in new[] { "organisation", "address1", "address2", "address3", "address4", "address5", "address6", "address7", "address8", "town", "county" })
+						lines.Add(address.GetInputElement(name));
+				}
+				lines.RemoveAll(string.IsNullOrEmpty);
+				DatabaseConfiguration.MailFormatColumn[] columns = MailFormatColumns(output);
+				for (int i = 0; i < 5; i++)
+					values.Add(Truncate(i < lines.Count ? lines[i] : "", columns[i].MaxColumnWidth));
+				string postcode = level == Scorer.PassingLevels.None ? address.GetInputElement("postcode", "zip") : address.GetOutputElement(FieldDictionary.AddressField.Postcode);
+				values.Add(Truncate(postcode, columns[5].MaxColumnWidth));
+			}
+			return values;
+		}
+
+		private static DatabaseConfiguration.MailFormatColumn[] MailFormatColumns(DatabaseConfiguration.OutputConfiguration output)
+		{
+			DatabaseConfiguration.MailFormatColumns mail = output.MailFormatOutputColumns;
+			return new[] { mail.Address1Column, mail.Address2Column, mail.Address3Column, mail.Address4Column, mail.Address5Column, mail.PostcodeColumn };
+		}
+
+		protected static string Truncate(string value, int width)
+		{
+			return width > 0 && value.Length > width ? value.Substring(0, width) : value;
 		}
 	}
 }

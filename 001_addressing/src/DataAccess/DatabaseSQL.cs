@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using addressing.APIConfiguration;
 using addressing.Core;
-using addressing.Scoring;
 
 namespace addressing.DataAccess
 {
@@ -108,7 +107,7 @@ namespace addressing.DataAccess
 
 		public override void SendData(Address address, API api)
 		{
-			List<string> values = RowValues(address, api);
+			List<string> values = GetOutputRow(m_config, address, api, m_appendTigerColumns);
 			lock (m_writeLock)
 			{
 				for (int i = 0; i < values.Count; i++)
@@ -217,112 +216,11 @@ namespace addressing.DataAccess
 			m_firstBlockProcessed = true;
 		}
 
-		/// <summary>
-		/// The output row: the unique reference, the output columns, then the TIGER and mailing
-		/// format columns when they are output.
-		/// </summary>
-		private List<string> RowValues(Address address, API api)
-		{
-			List<string> values = new List<string>();
-			values.Add(address.UniqueRef);
-			Scorer.PassingLevels level = address.ScoreInfo.PassingLevel;
-			foreach (OutputColumn column in m_settings.OutputSettings.OutputColumns)
-			{
-				if (column.ColumnName == FieldDictionary.AddressingEngineColumnName)
-					values.Add(APIConverter.APIToString(api));
-				else if (column.ColumnName == FieldDictionary.ErrorCodeColumnName)
-					values.Add(address.GetOutputElement(FieldDictionary.AddressField.ErrorCode));
-				else if (column.ColumnName == FieldDictionary.AddressScoreColumnName)
-					values.Add(address.GetOutputElement(FieldDictionary.AddressField.Score));
-				else if (column.ColumnName == FieldDictionary.PafFlagColumnName)
-					values.Add(level == Scorer.PassingLevels.Address || level == Scorer.PassingLevels.Individual ? "Y" : "N");
-				else if (column.ColumnName == FieldDictionary.PafDescColumnName)
-					values.Add(level.ToString());
-				else if (column.ColumnName == FieldDictionary.PafDescExtraColumnName)
-					values.Add(address.ScoreInfo.VerifiedLevel.ToString());
-				else if (column.ColumnName == FieldDictionary.UpdateLevelColumnName)
-					values.Add(address.ScoreInfo.ScoreLevel.ToString());
-				else if (column.ColumnName == FieldDictionary.NameScoreColumnName)
-					values.Add(address.GetOutputElement(FieldDictionary.AddressField.NameScore));
-				else if (column.ColumnName == FieldDictionary.NameFlagsColumnName)
-					values.Add(address.GetOutputElement(FieldDictionary.AddressField.NameFlags));
-				else if (level == Scorer.PassingLevels.Address || level == Scorer.PassingLevels.Individual)
-					values.Add(GetAllCorrectedMappings(address, column));
-				else if (level == Scorer.PassingLevels.Postcode)
-					// Only the postcode and what follows it are corrected; the address lines keep
-					// their source values.
-					values.Add(GetCorrectedMappingsExclude(address, column, FieldDictionary.AddressField.Address1, FieldDictionary.AddressField.Postcode));
-				else
-					values.Add(address.GetInputElement(column.SourceMapping.ToLower()));
-			}
-
-			if (m_appendTigerColumns)
-			{
-				foreach (var tiger in m_config.DatatechSettings.TigerData.TigerDataColumns)
-				{
-					if (!tiger.Value.Enabled)
-						continue;
-					string value = address.OutputTigerData ? address.GetOutputElement("TIGER_" + tiger.Key) : "";
-					values.Add(Truncate(value, tiger.Value.ColumnWidth));
-				}
-			}
-
-			if (m_settings.OutputSettings.UseMailFormat)
-			{
-				DatabaseConfiguration.MailFormatColumns mail = m_settings.OutputSettings.MailFormatOutputColumns;
-				List<string> lines = MailingLines(address, level == Scorer.PassingLevels.Address || level == Scorer.PassingLevels.Individual);
-				DatabaseConfiguration.MailFormatColumn[] columns = { mail.Address1Column, mail.Address2Column, mail.Address3Column, mail.Address4Column, mail.Address5Column };
-				for (int i = 0; i < columns.Length; i++)
-					values.Add(Truncate(i < lines.Count ? lines[i] : "", columns[i].MaxColumnWidth));
-				string postcode = level == Scorer.PassingLevels.None ? address.GetInputElement("postcode", "zip") : address.GetOutputElement(FieldDictionary.AddressField.Postcode);
-				values.Add(Truncate(postcode, mail.PostcodeColumn.MaxColumnWidth));
-			}
-			return values;
-		}
-
-		/// <summary>
-		/// The non-empty address lines, corrected or from the source, with the town and county.
-		/// </summary>
-		private static List<string> MailingLines(Address address, bool corrected)
-		{
-			List<string> lines = new List<string>();
-			if (corrected)
-			{
-				for (FieldDictionary.AddressField field = FieldDictionary.AddressField.Address1; field <= FieldDictionary.AddressField.Address12; field++)
-					lines.Add(address.GetOutputElement(field));
-			}
-			else
-			{
-				foreach (string name in new[] { "organisation", "address1", "address2", "address3", "address4", "address5", "address6", "address7", "address8", "town", "county" })
-					lines.Add(address.GetInputElement(name));
-			}
-			lines.RemoveAll(string.IsNullOrEmpty);
-			return lines;
-		}
-
-		private static string Truncate(string value, int width)
-		{
-			return width > 0 && value.Length > width ? value.Substring(0, width) : value;
-		}
-
 		private string OutputColumnDefinitions()
 		{
 			StringBuilder columns = new StringBuilder();
-			columns.AppendFormat("[{0}] NVARCHAR(255)", MainTable.UniqueRefColumn);
-			foreach (OutputColumn column in m_settings.OutputSettings.OutputColumns)
-				columns.AppendFormat(", [{0}] NVARCHAR(4000)", column.ColumnName);
-			if (m_appendTigerColumns)
-			{
-				foreach (var tiger in m_config.DatatechSettings.TigerData.TigerDataColumns)
-					if (tiger.Value.Enabled)
-						columns.AppendFormat(", [TIGER_{0}] NVARCHAR({1})", tiger.Key, tiger.Value.ColumnWidth);
-			}
-			if (m_settings.OutputSettings.UseMailFormat)
-			{
-				DatabaseConfiguration.MailFormatColumns mail = m_settings.OutputSettings.MailFormatOutputColumns;
-				foreach (DatabaseConfiguration.MailFormatColumn column in new[] { mail.Address1Column, mail.Address2Column, mail.Address3Column, mail.Address4Column, mail.Address5Column, mail.PostcodeColumn })
-					columns.AppendFormat(", [{0}] NVARCHAR({1})", column.ColumnName, column.MaxColumnWidth);
-			}
+			foreach (KeyValuePair<string, int> column in GetOutputColumns(m_config, m_appendTigerColumns))
+				columns.AppendFormat("{0}[{1}] NVARCHAR({2})", columns.Length == 0 ? "" : ", ", column.Key, column.Value);
 			return columns.ToString();
 		}
 
