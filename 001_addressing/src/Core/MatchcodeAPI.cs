@@ -404,7 +404,9 @@ namespace addressing.Core
             }
 
             int maxAddress = 0;
-            foreach (OutputColumn col in m_config.DatabaseSettings.OutputSettings.OutputColumns)
+            // A server has no database settings, and so no output columns.
+            List<OutputColumn> outputColumns = m_config.DatabaseSettings == null ? new List<OutputColumn>() : m_config.DatabaseSettings.OutputSettings.OutputColumns;
+            foreach (OutputColumn col in outputColumns)
             {
                 if ((col.ColumnName == FieldDictionary.AddressingEngineColumnName) ||
                     (col.ColumnName == FieldDictionary.ErrorCodeColumnName) ||
@@ -1232,7 +1234,7 @@ namespace addressing.Core
                         srcElemNo = 1;
                 }
 
-                if (!m_config.DatabaseSettings.OutputSettings.CompanyDefinedInOutput)
+                if (m_config.DatabaseSettings == null || !m_config.DatabaseSettings.OutputSettings.CompanyDefinedInOutput)
                 {
                     string company = address.GetOutputElement(AddressField.Organization);
 
