@@ -14,18 +14,33 @@ namespace Tests
     class UKRun
     {
         public readonly string Dir = Run.TempDir();
-        public string Db => Path.Combine(Dir, "uk.db");
+        public string Db => Path.Combine(Dir, m_config.Replace(".xml", ".db"));
         public readonly Statistics Stats = new Statistics();
 
-        private readonly string m_config = "uk.xml";
+        private readonly string m_config;
+
+        /// <summary>The licence the run is granted.</summary>
+        public Licence Licence = new Licence { UKAddr = true };
 
         public UKRun(params string[] rows)
+            : this("uk.xml", "CREATE TABLE Customers (CustID TEXT, FullName TEXT, Line1 TEXT, Line2 TEXT, Town TEXT, Postcode TEXT)", rows)
         {
+        }
+
+        public UKRun(string config, string createTable, params string[] rows)
+        {
+            m_config = config;
             string data = Path.Combine(Dir, "ukdata");
             Directory.CreateDirectory(data);
             File.Copy(Run.Data("addressing/PAF.txt"), Path.Combine(data, "PAF.txt"));
             File.Copy(Run.Data("addressing/mcconfig.ini"), Path.Combine(data, "mcconfig.ini"));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\addressIT UK"))
+                key.SetValue("", data);
+            // The US data folder, with the ZIP+4 and TIGER files in ACMDATA.
+            Directory.CreateDirectory(Path.Combine(data, "ACMDATA"));
+            foreach (string file in Directory.GetFiles(Run.Data("addressing/ACMDATA")))
+                File.Copy(file, Path.Combine(data, "ACMDATA", Path.GetFileName(file)));
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\addressIT US"))
                 key.SetValue("", data);
 
             if (rows.Length == 0)
@@ -36,7 +51,7 @@ namespace Tests
                     File.Copy(file, Path.Combine(Dir, "dbf", Path.GetFileName(file)));
                 return;
             }
-            Sqlite.Execute(Db, "CREATE TABLE Customers (CustID TEXT, FullName TEXT, Line1 TEXT, Line2 TEXT, Town TEXT, Postcode TEXT)");
+            Sqlite.Execute(Db, createTable);
             foreach (string row in rows)
                 Sqlite.Execute(Db, "INSERT INTO Customers VALUES (" + row + ")");
         }
@@ -47,13 +62,15 @@ namespace Tests
             if (edit != null)
                 xml = edit(xml);
             var cfg = new Configuration(false, resume);
-            cfg.Load(xml, Configuration.LoadTypes.XmlString, Stats, false);
+            // Program adds the AddressingEngine column when more than one engine is licensed.
+            bool multipleEngines = Licence.UKAddr ? Licence.USAddr || Licence.IntAddr : Licence.USAddr && Licence.IntAddr;
+            cfg.Load(xml, Configuration.LoadTypes.XmlString, Stats, multipleEngines);
             return cfg;
         }
 
         public void Process(Configuration cfg, int? parent = null)
         {
-            new Processor(cfg, Stats, parent, false, new Licence { UKAddr = true }).Run();
+            new Processor(cfg, Stats, parent, false, Licence).Run();
         }
 
         public string Progress => File.ReadAllText(Path.Combine(Dir, "Progress.txt")).Replace("\r", "");

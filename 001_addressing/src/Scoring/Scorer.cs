@@ -27,7 +27,7 @@ namespace addressing.Scoring
 		}
 
 		/// <summary>
-		/// The quality of a result, in rising order for each engine.
+		/// The quality of a result, in rising order; the US engine scores on this scale too.
 		/// </summary>
 		public enum ScoreLevels
 		{
