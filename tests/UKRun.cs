@@ -42,6 +42,8 @@ namespace Tests
                 File.Copy(file, Path.Combine(data, "ACMDATA", Path.GetFileName(file)));
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\addressIT US"))
                 key.SetValue("", data);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\addressIT International"))
+                key.SetValue("", Run.Data("addressing/intl"));
 
             if (rows.Length == 0)
             {

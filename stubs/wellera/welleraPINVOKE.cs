@@ -1,36 +1,285 @@
-// Stand-in for the international engine's native library, behind the com.wellera wrapper classes. Its working
-// members come with the international engine ("addressing 6/8"); until then each call throws.
+// Stand-in for the international engine's native library, behind the com.wellera wrapper classes (compiled into
+// addressing.exe with them). Handles are GCHandles of managed objects. The reference data is a tab-separated file
+// per country, <ISO3>.txt in the folder given to init, with a header line: Premise, Thoroughfare, Locality,
+// AdministrativeArea, PostalCode, Latitude, Longitude. Strings cross in the wrappers' form: UTF-8 bytes read as
+// Windows-1252 characters.
 namespace com.wellera {
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
+using System.Text.RegularExpressions;
 
 internal static class welleraPINVOKE {
-  private const string ISSUE = "The international engine stand-in is added by \"addressing 6/8\".";
+  private static readonly Encoding s_1252 = Encoding.GetEncoding(1252);
 
-  public static IntPtr solbelixInputRecord_create() { throw new NotImplementedException(ISSUE); }
-  public static void solbelixInputRecord_destroy(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixInputRecord_get(HandleRef jarg1, string jarg2) { throw new NotImplementedException(ISSUE); }
-  public static void solbelixInputRecord_set(HandleRef jarg1, string jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static void solbelixInputRecord_clear(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static IntPtr solbelixProcessOptions_create() { throw new NotImplementedException(ISSUE); }
-  public static void solbelixProcessOptions_destroy(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessOptions_get(HandleRef jarg1, string jarg2) { throw new NotImplementedException(ISSUE); }
-  public static void solbelixProcessOptions_set(HandleRef jarg1, string jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static IntPtr solbelixProcessResult_create() { throw new NotImplementedException(ISSUE); }
-  public static void solbelixProcessResult_destroy(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static int solbelixProcessResult_getStatus(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getLastError(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static uint solbelixProcessResult_getCount(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
-  public static uint solbelixProcessResult_getFieldCount(HandleRef jarg1, uint jarg2) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getFieldName(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getField__SWIG_0(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getField__SWIG_1(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static int solbelixProcessResult_getFieldStatus(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static int solbelixProcessResult_getFieldConfidence(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getFieldInfo(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static float solbelixProcessResult_getFieldMatchscore(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotImplementedException(ISSUE); }
-  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef jarg1, uint jarg2) { throw new NotImplementedException(ISSUE); }
-  public static string solbelixProcessResult_getAccuracyCode(HandleRef jarg1) { throw new NotImplementedException(ISSUE); }
+  // Country: ISO3, ISO2, numeric code, name, and the other names it is known by.
+  private static readonly string[][] s_countries = {
+    new[] { "GBR", "GB", "826", "United Kingdom", "UK", "UNITED KINGDOM", "GREAT BRITAIN" },
+    new[] { "USA", "US", "840", "United States", "UNITED STATES", "UNITED STATES OF AMERICA" },
+    new[] { "CAN", "CA", "124", "Canada", "CANADA" },
+    new[] { "FRA", "FR", "250", "France", "FRANCE" },
+    new[] { "DEU", "DE", "276", "Germany", "GERMANY", "DEUTSCHLAND" },
+    new[] { "NLD", "NL", "528", "Netherlands", "NETHERLANDS", "HOLLAND" },
+  };
+
+  private class Server {
+    public string DataPath;
+    public bool Open;
+    public string LastError = "";
+    public readonly Dictionary<string, List<Dictionary<string, string>>> Reference = new Dictionary<string, List<Dictionary<string, string>>>();
+  }
+
+  private class Result {
+    public processStatus Status = processStatus.STATUS_NOT_FOUND;
+    public string LastError = "";
+    public string AccuracyCode = "";
+    public readonly List<List<KeyValuePair<string, string>>> Records = new List<List<KeyValuePair<string, string>>>();
+    public readonly List<Dictionary<string, fieldStatus>> Statuses = new List<Dictionary<string, fieldStatus>>();
+    public readonly List<int> Matchscores = new List<int>();
+  }
+
+  private static IntPtr Alloc(object value) { return GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
+  private static T Get<T>(HandleRef handle) { return (T)GCHandle.FromIntPtr(handle.Handle).Target; }
+  private static void Free(HandleRef handle) { if (handle.Handle != IntPtr.Zero) GCHandle.FromIntPtr(handle.Handle).Free(); }
+  private static string Decode(string value) { return value == null ? "" : Encoding.UTF8.GetString(s_1252.GetBytes(value)); }
+  private static string Encode(string value) { return new string(s_1252.GetChars(Encoding.UTF8.GetBytes(value ?? ""))); }
+
+  public static IntPtr solbelixInputRecord_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
+  public static void solbelixInputRecord_destroy(HandleRef jarg1) { Free(jarg1); }
+  public static string solbelixInputRecord_get(HandleRef jarg1, string jarg2) { string v; return Get<Dictionary<string, string>>(jarg1).TryGetValue(jarg2, out v) ? v : ""; }
+  public static void solbelixInputRecord_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
+  public static void solbelixInputRecord_clear(HandleRef jarg1) { Get<Dictionary<string, string>>(jarg1).Clear(); }
+
+  public static IntPtr solbelixProcessOptions_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
+  public static void solbelixProcessOptions_destroy(HandleRef jarg1) { Free(jarg1); }
+  public static string solbelixProcessOptions_get(HandleRef jarg1, string jarg2) { string v; return Get<Dictionary<string, string>>(jarg1).TryGetValue(jarg2, out v) ? v : ""; }
+  public static void solbelixProcessOptions_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
+
+  public static IntPtr solbelixProcessList_create() { return Alloc(new List<KeyValuePair<string, Dictionary<string, string>>>()); }
+  public static void solbelixProcessList_destroy(HandleRef jarg1) { Free(jarg1); }
+  public static void solbelixProcessList_add(HandleRef jarg1, string jarg2, HandleRef jarg3) {
+    Get<List<KeyValuePair<string, Dictionary<string, string>>>>(jarg1).Add(new KeyValuePair<string, Dictionary<string, string>>(jarg2, Get<Dictionary<string, string>>(jarg3)));
+  }
+
+  public static IntPtr solbelixProcessResult_create() { return Alloc(new Result()); }
+  public static void solbelixProcessResult_destroy(HandleRef jarg1) { Free(jarg1); }
+  public static int solbelixProcessResult_getStatus(HandleRef jarg1) { return (int)Get<Result>(jarg1).Status; }
+  public static string solbelixProcessResult_getLastError(HandleRef jarg1) { return Get<Result>(jarg1).LastError; }
+  public static uint solbelixProcessResult_getCount(HandleRef jarg1) { return (uint)Get<Result>(jarg1).Records.Count; }
+  public static uint solbelixProcessResult_getFieldCount(HandleRef jarg1, uint jarg2) { return (uint)Get<Result>(jarg1).Records[(int)jarg2].Count; }
+  public static string solbelixProcessResult_getFieldName(HandleRef jarg1, uint jarg2, uint jarg3) { return Get<Result>(jarg1).Records[(int)jarg2][(int)jarg3].Key; }
+  public static string solbelixProcessResult_getField__SWIG_0(HandleRef jarg1, uint jarg2, uint jarg3) { return Encode(Get<Result>(jarg1).Records[(int)jarg2][(int)jarg3].Value); }
+  public static string solbelixProcessResult_getField__SWIG_1(HandleRef jarg1, uint jarg2, string jarg3) { return Encode(Field(Get<Result>(jarg1), jarg2, jarg3)); }
+  public static int solbelixProcessResult_getFieldStatus(HandleRef jarg1, uint jarg2, string jarg3) {
+    fieldStatus status;
+    return (int)(Get<Result>(jarg1).Statuses[(int)jarg2].TryGetValue(jarg3, out status) ? status : fieldStatus.FIELD_UNCHANGED);
+  }
+  public static int solbelixProcessResult_getFieldConfidence(HandleRef jarg1, uint jarg2, string jarg3) {
+    switch ((fieldStatus)solbelixProcessResult_getFieldStatus(jarg1, jarg2, jarg3)) {
+      case fieldStatus.FIELD_VERIFIED: return 100;
+      case fieldStatus.FIELD_CORRECTED: return 80;
+      case fieldStatus.FIELD_ADDED: return 90;
+      case fieldStatus.FIELD_NOT_FOUND: return 0;
+      default: return 50;
+    }
+  }
+  public static string solbelixProcessResult_getFieldInfo(HandleRef jarg1, uint jarg2, string jarg3) { return ((fieldStatus)solbelixProcessResult_getFieldStatus(jarg1, jarg2, jarg3)).ToString(); }
+  public static float solbelixProcessResult_getFieldMatchscore(HandleRef jarg1, uint jarg2, string jarg3) { return solbelixProcessResult_getFieldConfidence(jarg1, jarg2, jarg3); }
+  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef jarg1, uint jarg2) { return Alloc(Get<Result>(jarg1).Matchscores[(int)jarg2]); }
+  public static string solbelixProcessResult_getAccuracyCode(HandleRef jarg1) { return Get<Result>(jarg1).AccuracyCode; }
+
+  public static IntPtr solbelixServer_create() { return Alloc(new Server()); }
+  public static void solbelixServer_destroy(HandleRef jarg1) { Free(jarg1); }
+  public static string solbelixServer_getLastError(HandleRef jarg1) { return Get<Server>(jarg1).LastError; }
+  public static void solbelixServer_close(HandleRef jarg1) { Get<Server>(jarg1).Open = false; }
+  public static void solbelixServer_shutdown(HandleRef jarg1) { Get<Server>(jarg1).Reference.Clear(); }
+  public static int solbelixServer_init(HandleRef jarg1, string jarg2) {
+    Server server = Get<Server>(jarg1);
+    if (!Directory.Exists(jarg2)) {
+      server.LastError = "Reference data folder not found: " + jarg2;
+      return (int)processStatus.STATUS_ERROR;
+    }
+    server.DataPath = jarg2;
+    return (int)processStatus.STATUS_OK;
+  }
+  public static int solbelixServer_open(HandleRef jarg1) {
+    Server server = Get<Server>(jarg1);
+    server.Open = server.DataPath != null;
+    if (!server.Open)
+      server.LastError = "The engine is not initialised.";
+    return (int)(server.Open ? processStatus.STATUS_OK : processStatus.STATUS_ERROR);
+  }
+
+  private static string Field(Result result, uint record, string name) {
+    if (record >= result.Records.Count)
+      return "";
+    foreach (var field in result.Records[(int)record])
+      if (string.Equals(field.Key, name, StringComparison.OrdinalIgnoreCase))
+        return field.Value;
+    return "";
+  }
+
+  /// <summary>
+  /// Runs the processes of the list on the record: Verify matches the address against the
+  /// country's reference data and formats it, Geocode gives its latitude and longitude. The
+  /// accuracy code is "V" + the verification level (5 delivery point, 4 premise, 3 thoroughfare,
+  /// 2 locality, 1 administrative area, 0 none) + "-" + the match score.
+  /// </summary>
+  public static int solbelixServer_process(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3, HandleRef jarg4) {
+    Server server = Get<Server>(jarg1);
+    var input = Get<Dictionary<string, string>>(jarg2);
+    var processes = Get<List<KeyValuePair<string, Dictionary<string, string>>>>(jarg3);
+    Result result = Get<Result>(jarg4);
+    result.Records.Clear();
+    result.Statuses.Clear();
+    result.Matchscores.Clear();
+    result.AccuracyCode = "";
+    result.LastError = "";
+    if (!server.Open) {
+      result.Status = processStatus.STATUS_ERROR;
+      result.LastError = "No session is open.";
+      return (int)result.Status;
+    }
+
+    string countryInput = Decode(Value(input, "Country")).Trim().ToUpper();
+    string[] country = s_countries.FirstOrDefault(c => c.Take(3).Contains(countryInput) || c.Skip(3).Any(n => n.ToUpper() == countryInput));
+    string referenceFile = country == null ? null : Path.Combine(server.DataPath, country[0] + ".txt");
+    if (country == null || !File.Exists(referenceFile)) {
+      result.Status = processStatus.STATUS_ERROR;
+      result.LastError = country == null ? "Unknown country: " + countryInput : "No reference data for " + country[3];
+      return (int)result.Status;
+    }
+    List<Dictionary<string, string>> reference;
+    lock (server.Reference) {
+      if (!server.Reference.TryGetValue(country[0], out reference))
+        server.Reference[country[0]] = reference = Load(referenceFile);
+    }
+
+    var options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+    foreach (var process in processes)
+      foreach (var option in process.Value)
+        options[option.Key] = Decode(option.Value);
+
+    // The premise number before or after the street, as the country writes it.
+    string line = Decode(Value(input, "Address1")).Trim();
+    Match premise = Regex.Match(line, @"^([0-9]+[A-Za-z]?),?\s+(.+)$");
+    if (!premise.Success)
+      premise = Regex.Match(line, @"^(?<2>.+?),?\s+(?<1>[0-9]+[A-Za-z]?)$");
+    string number = premise.Success ? premise.Groups[1].Value : "";
+    string street = premise.Success ? premise.Groups[2].Value : line;
+    string locality = Decode(Value(input, "Locality")).Trim();
+    string postcode = Decode(Value(input, "PostalCode")).Trim();
+
+    Dictionary<string, string> best = null;
+    int level = 0, score = 0;
+    foreach (var record in reference) {
+      int similarity = Similarity(record["Thoroughfare"], street);
+      bool premiseFound = similarity > 0 && Same(record["Premise"], number);
+      int recordLevel = premiseFound ? 4 : similarity > 0 ? 3 : Same(record["Locality"], locality) ? 2 : 0;
+      int recordScore = recordLevel == 0 ? 0 : similarity == 100 || recordLevel == 2 ? 100 : 90;
+      if (recordLevel > 0 && recordLevel >= 3 && !Same(record["PostalCode"], postcode))
+        recordScore -= 5;
+      if (recordLevel > level || (recordLevel == level && recordScore > score)) {
+        best = record;
+        level = recordLevel;
+        score = recordScore;
+      }
+    }
+    int minimum;
+    if (best != null && int.TryParse(Value(options, "MinimumMatchscore"), out minimum) && score < minimum) {
+      best = null;
+      level = score = 0;
+    }
+
+    var fields = new List<KeyValuePair<string, string>>();
+    var statuses = new Dictionary<string, fieldStatus>(StringComparer.OrdinalIgnoreCase);
+    Func<string, string> casing = Casing(Value(options, "OutputCasing"));
+    Action<string, string, string> add = (name, value, original) => {
+      fields.Add(new KeyValuePair<string, string>(name, casing(value)));
+      statuses[name] = best == null ? fieldStatus.FIELD_NOT_FOUND : original == "" ? fieldStatus.FIELD_ADDED
+        : string.Equals(original, value, StringComparison.OrdinalIgnoreCase) ? fieldStatus.FIELD_VERIFIED : fieldStatus.FIELD_CORRECTED;
+    };
+    bool verify = processes.Exists(p => p.Key == "Verify");
+    if (verify && best != null) {
+      string premiseOut = level >= 4 ? best["Premise"] : "";
+      string thoroughfare = level >= 3 ? best["Thoroughfare"] : "";
+      string address1 = country[0] == "DEU" || country[0] == "NLD" ? (thoroughfare + " " + premiseOut).Trim() : (premiseOut + " " + thoroughfare).Trim();
+      add("Address1", address1, line);
+      add("Address2", (best["PostalCode"] + " " + best["Locality"]).Trim(), "");
+      add("Premise", premiseOut, number);
+      add("Thoroughfare", thoroughfare, street);
+      add("Locality", best["Locality"], locality);
+      add("AdministrativeArea", best["AdministrativeArea"], Decode(Value(input, "AdministrativeArea")));
+      add("PostalCode", best["PostalCode"], postcode);
+    }
+    if (verify) {
+      fields.Add(new KeyValuePair<string, string>("CountryName", country[3]));
+      fields.Add(new KeyValuePair<string, string>("ISO3166-2", country[1]));
+      fields.Add(new KeyValuePair<string, string>("ISO3166-3", country[0]));
+      fields.Add(new KeyValuePair<string, string>("ISO3166-N", country[2]));
+    }
+    if (processes.Exists(p => p.Key == "Geocode") && best != null && level >= 3) {
+      fields.Add(new KeyValuePair<string, string>("Latitude", best["Latitude"]));
+      fields.Add(new KeyValuePair<string, string>("Longitude", best["Longitude"]));
+    }
+
+    result.Records.Add(fields);
+    result.Statuses.Add(statuses);
+    result.Matchscores.Add(score);
+    result.AccuracyCode = string.Format("V{0}-{1}", level, score);
+    result.Status = best == null ? processStatus.STATUS_NOT_FOUND : processStatus.STATUS_OK;
+    return (int)result.Status;
+  }
+
+  private static List<Dictionary<string, string>> Load(string file) {
+    var records = new List<Dictionary<string, string>>();
+    string[] lines = File.ReadAllLines(file, Encoding.UTF8);
+    string[] header = lines[0].Split('\t');
+    foreach (string line in lines.Skip(1).Where(l => l.Trim() != "")) {
+      string[] values = line.Split('\t');
+      var record = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+      for (int i = 0; i < header.Length; i++)
+        record[header[i]] = i < values.Length ? values[i].Trim() : "";
+      records.Add(record);
+    }
+    return records;
+  }
+
+  private static Func<string, string> Casing(string casing) {
+    switch (casing.ToUpper()) {
+      case "UPPER": return v => v.ToUpper();
+      case "LOWER": return v => v.ToLower();
+      default: return v => v;
+    }
+  }
+
+  // 100 for the same street, 90 for one a few letters off, 0 otherwise.
+  private static int Similarity(string reference, string input) {
+    string a = reference.ToUpper(), b = input.ToUpper();
+    if (a == "" || b == "")
+      return 0;
+    if (a == b)
+      return 100;
+    int[,] d = new int[a.Length + 1, b.Length + 1];
+    for (int i = 0; i <= a.Length; i++) d[i, 0] = i;
+    for (int j = 0; j <= b.Length; j++) d[0, j] = j;
+    for (int i = 1; i <= a.Length; i++)
+      for (int j = 1; j <= b.Length; j++)
+        d[i, j] = Math.Min(Math.Min(d[i - 1, j] + 1, d[i, j - 1] + 1), d[i - 1, j - 1] + (a[i - 1] == b[j - 1] ? 0 : 1));
+    return d[a.Length, b.Length] <= Math.Max(1, a.Length / 5) ? 90 : 0;
+  }
+
+  private static bool Same(string a, string b) {
+    return a != "" && string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+  }
+
+  private static string Value(Dictionary<string, string> values, string name) {
+    string value;
+    return values.TryGetValue(name, out value) ? value : "";
+  }
 }
 
 } // namespace com.wellera
