@@ -21,8 +21,10 @@ namespace addressing.Core
 		/// </summary>
 		public static string[] GeocodeFields = { "Latitude", "Longitude" };
 
-		// The engine's result fields and the output elements they fill.
-		private static readonly KeyValuePair<string, AddressField>[] s_fields =
+		/// <summary>
+		/// The engine's result fields and the output elements they fill.
+		/// </summary>
+		internal static readonly KeyValuePair<string, AddressField>[] ResultFields =
 		{
 			new KeyValuePair<string, AddressField>("Address1", AddressField.Address1),
 			new KeyValuePair<string, AddressField>("Address2", AddressField.Address2),
@@ -126,7 +128,7 @@ namespace addressing.Core
 				if (m_server.process(input, geocodeOnly ? m_geocodeList : m_processList, result) == processStatus.STATUS_ERROR)
 					throw new Exception(result.getLastError());
 
-				foreach (KeyValuePair<string, AddressField> field in s_fields)
+				foreach (KeyValuePair<string, AddressField> field in ResultFields)
 				{
 					if (!geocodeOnly || Array.IndexOf(GeocodeFields, field.Key) >= 0)
 						address.OutputElements[field.Value] = result.getCount() == 0 ? "" : result.getField(0, field.Key);
