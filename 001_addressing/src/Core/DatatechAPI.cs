@@ -78,6 +78,9 @@ namespace addressing.Core
 				address.OutputElements[AddressField.PostcodeSecondary] = result.Plus4;
 				address.OutputElements[AddressField.Postcode] = result.Plus4 == "" ? result.Zip5 : result.Zip5 + "-" + result.Plus4;
 				address.OutputElements[AddressField.Country] = "USA";
+				// The US engine's full-address block.
+				address.OutputElements[AddressField.state] = result.State;
+				address.OutputElements[AddressField.fatalErrors] = result.ReturnCode == "NF" ? "Address not found" : "";
 				address.OutputElements[AddressField.ErrorCode] = result.ReturnCode;
 
 				address.Score(m_addressScorer);
