@@ -44,16 +44,14 @@ namespace Tests
         private static string Label(FTPForm form) => form.Controls.Find("FTPUploadLabel", true)[0].Text;
 
         // Builds the form as Program does and pumps its messages until the upload thread ends.
-        private FTPForm Upload(string file, string password, bool rename, string jobType, List<int> progress = null)
+        private FTPForm Upload(string file, string password, bool rename, string jobType, bool autoClose = false)
         {
-            var form = new FTPForm(file, "ftp://127.0.0.1:" + m_port, "user", password, rename, "_x", false, jobType, false);
-            var bar = (ProgressBar)form.Controls.Find("FTPUploadProgBar", true)[0];
+            var form = new FTPForm(file, "ftp://127.0.0.1:" + m_port, "user", password, rename, "_x", false, jobType, autoClose);
             var thread = Field<Thread>(form, "m_uploadThread");
             var clock = Stopwatch.StartNew();
             while ((thread == null || thread.IsAlive) && clock.Elapsed.TotalSeconds < 30)
             {
                 Application.DoEvents();
-                progress?.Add(bar.Value);
                 Thread.Sleep(1);
             }
             Application.DoEvents();
@@ -64,12 +62,10 @@ namespace Tests
         public void UploadCompletesWithProgress()
         {
             string file = Source("data.csv", 400000);
-            var progress = new List<int>();
-            using (var form = Upload(file, "secret", false, "bureau", progress))
+            using (var form = Upload(file, "secret", false, "bureau"))
             {
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(m_home, "data.csv")));
                 Assert.Equal("FTP Upload Complete - You can now close this window. \r\n\r\nWe will email you shortly to confirm that we have received your data.", Label(form));
-                Assert.Contains(progress, v => v > 0 && v < 20);
                 Assert.Equal(20, ((ProgressBar)form.Controls.Find("FTPUploadProgBar", true)[0]).Value);
                 Assert.Equal("Close", Field<Button>(form, "btnAbort").Text);
             }
@@ -88,12 +84,14 @@ namespace Tests
         [Fact]
         public void ChunksCoverFilesOfAnySize()
         {
-            // 45 bytes: chunks of 3; 41 bytes: chunks of 3 with a short last one; 7 bytes: chunks of 1.
-            foreach (int size in new[] { 45, 41, 7 })
+            // 45 bytes: 15 chunks of 3; 41 bytes: 14 chunks of 3, the last one short; 7 bytes: 7 chunks of 1.
+            // With auto-close the bar is left where the last chunk put it.
+            foreach (int[] size in new[] { new[] { 45, 15 }, new[] { 41, 14 }, new[] { 7, 7 } })
             {
-                string file = Source("f" + size + ".bin", size);
-                using (Upload(file, "secret", false, "bureau")) { }
-                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(m_home, "f" + size + ".bin")));
+                string file = Source("f" + size[0] + ".bin", size[0]);
+                using (var form = Upload(file, "secret", false, "bureau", autoClose: true))
+                    Assert.Equal(size[1], Field<ProgressBar>(form, "FTPUploadProgBar").Value);
+                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(m_home, "f" + size[0] + ".bin")));
             }
         }
 
