@@ -109,17 +109,11 @@ namespace Tests
             Assert.Equal("old", Status);
         }
 
-        // The window runs on its own display: the test process's own windows take the keyboard
-        // focus of a shared one.
-        private readonly string m_display = Run.Display();
-
-        private void Keys(params string[] keys)
+        private static void Keys(params string[] keys)
         {
             foreach (string key in keys)
             {
-                var psi = new ProcessStartInfo("xdotool", key) { UseShellExecute = false };
-                psi.EnvironmentVariables["DISPLAY"] = m_display;
-                Process.Start(psi).WaitForExit();
+                Run.Xdotool(key);
                 Thread.Sleep(300);
             }
         }
@@ -128,7 +122,7 @@ namespace Tests
         {
             var psi = new ProcessStartInfo("mono", "\"" + Run.Exe("DataImport") + "\" " + args) { UseShellExecute = false, WorkingDirectory = m_dir };
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
-            psi.EnvironmentVariables["DISPLAY"] = m_display;
+            psi.EnvironmentVariables["DISPLAY"] = Run.Display();
             var p = Process.Start(psi);
             Thread.Sleep(3000);
             return p;

@@ -115,6 +115,7 @@ namespace Tests
         {
             var psi = new ProcessStartInfo("mono", "\"" + Run.Exe("suppressITFTPApplication") + "\" " + args) { UseShellExecute = false };
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
+            psi.EnvironmentVariables["DISPLAY"] = Run.Display();
             return Process.Start(psi);
         }
 
@@ -147,9 +148,9 @@ namespace Tests
                     for (int i = 0; i < 100 && !File.Exists(Path.Combine(m_home, "big.csv")); i++)
                         Thread.Sleep(100);
                     Thread.Sleep(1000);
-                    Process.Start("xdotool", "search --onlyvisible --name \"FTP Job Upload\" windowfocus key space").WaitForExit();
+                    Run.Xdotool("search --onlyvisible --name \"FTP Job Upload\" windowfocus key space");
                     Thread.Sleep(1000);
-                    Process.Start("xdotool", "key Return").WaitForExit();
+                    Run.Xdotool("key Return");
                     Assert.True(p.WaitForExit(20000));
                 }
                 finally { slow.Kill(); }
@@ -165,7 +166,7 @@ namespace Tests
             {
                 Thread.Sleep(3000);
                 Assert.False(p.HasExited);
-                Process.Start("xdotool", "search --onlyvisible --name \"FTP Job Upload\" windowfocus key space").WaitForExit();
+                Run.Xdotool("search --onlyvisible --name \"FTP Job Upload\" windowfocus key space");
                 Assert.True(p.WaitForExit(10000));
                 Assert.Equal(0, p.ExitCode);
             }

@@ -48,6 +48,7 @@ namespace Tests
                 RedirectStandardError = true
             };
             psi.EnvironmentVariables["LANG"] = "C.UTF-8";
+            psi.EnvironmentVariables["DISPLAY"] = Run.Display();
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             var p = Process.Start(psi);
             Thread.Sleep(4000);
@@ -56,7 +57,7 @@ namespace Tests
 
         private static void Key(string keys)
         {
-            Process.Start("xdotool", "key " + keys).WaitForExit();
+            Run.Xdotool("key " + keys);
             Thread.Sleep(500);
         }
 
