@@ -7,9 +7,10 @@ using Microsoft.Win32;
 namespace Tests
 {
     /// <summary>
-    /// A UK batch job as Program.Main runs it behind a granted licence: the UK data folder in the
-    /// registry with mcconfig.ini and the reference data, an SQLite source table (or the DBF
-    /// tables of data/addressing/dbf) and a configuration.
+    /// A batch job as Program.Main runs it behind a granted licence (UK unless set): the engines'
+    /// data folders in the registry (UK with mcconfig.ini and the reference data, US with ACMDATA,
+    /// international), an SQLite source table (or the DBF tables of data/addressing/dbf) and a
+    /// configuration.
     /// </summary>
     class UKRun
     {
