@@ -162,8 +162,6 @@ namespace CapClAsm
 				bool town = inTown != "" && Same(record["PostTown"], inTown);
 				if (street == 0 && !(premise && (postcode || town)))
 					continue;
-				if (street == 0 && !postcode && !town)
-					continue;
 				double weight = (premise ? 4 : 0) + street * 3 + (postcode ? 2 : 0) + (town ? 1 : 0);
 				if (weight > bestWeight)
 				{

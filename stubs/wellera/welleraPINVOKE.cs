@@ -180,7 +180,7 @@ internal static class welleraPINVOKE {
       bool premiseFound = similarity > 0 && Same(record["Premise"], number);
       int recordLevel = premiseFound ? 4 : similarity > 0 ? 3 : Same(record["Locality"], locality) ? 2 : 0;
       int recordScore = recordLevel == 0 ? 0 : similarity == 100 || recordLevel == 2 ? 100 : 90;
-      if (recordLevel > 0 && recordLevel >= 3 && !Same(record["PostalCode"], postcode))
+      if (recordLevel >= 3 && !Same(record["PostalCode"], postcode))
         recordScore -= 5;
       if (recordLevel > level || (recordLevel == level && recordScore > score)) {
         best = record;

@@ -20,6 +20,8 @@ namespace addressing.DataAccess
 
 		private readonly Configuration m_config;
 		private readonly DatabaseConfiguration m_settings;
+		private readonly string m_progressTable;
+		private readonly string m_faultsTable;
 		private readonly object m_writeLock = new object();
 		private SqlConnection m_writeConnection;
 		private StreamWriter m_bulkWriter;
@@ -34,6 +36,8 @@ namespace addressing.DataAccess
 		{
 			m_config = cfg;
 			m_settings = cfg.DatabaseSettings;
+			m_progressTable = GetFormattedTableName(m_settings.OutputSettings.ProgressTableName);
+			m_faultsTable = GetFormattedTableName(m_settings.OutputSettings.FaultsTableName);
 		}
 
 		private Table MainTable
@@ -62,22 +66,20 @@ namespace addressing.DataAccess
 			m_appendTigerColumns = appendTigerColumns;
 			m_writeConnection = Open();
 
-			string progress = GetFormattedTableName(m_settings.OutputSettings.ProgressTableName);
-			string faults = GetFormattedTableName(m_settings.OutputSettings.FaultsTableName);
 			if (!m_config.IsRespawn || !TableExists(OutputTable))
 			{
 				Execute(string.Format("DROP TABLE IF EXISTS {0}", OutputTable));
 				Execute(string.Format("CREATE TABLE {0} ({1})", OutputTable, OutputColumnDefinitions()));
 			}
-			if (!m_config.IsRespawn || !TableExists(progress))
+			if (!m_config.IsRespawn || !TableExists(m_progressTable))
 			{
-				Execute(string.Format("DROP TABLE IF EXISTS {0}", progress));
-				Execute(string.Format("CREATE TABLE {0} ([UniqueRef] NVARCHAR(255) NOT NULL, [Status] INT NOT NULL)", progress));
+				Execute(string.Format("DROP TABLE IF EXISTS {0}", m_progressTable));
+				Execute(string.Format("CREATE TABLE {0} ([UniqueRef] NVARCHAR(255) NOT NULL, [Status] INT NOT NULL)", m_progressTable));
 			}
-			if (!m_config.IsRespawn || !TableExists(faults))
+			if (!m_config.IsRespawn || !TableExists(m_faultsTable))
 			{
-				Execute(string.Format("DROP TABLE IF EXISTS {0}", faults));
-				Execute(string.Format("CREATE TABLE {0} ([UniqueRef] NVARCHAR(255) NOT NULL)", faults));
+				Execute(string.Format("DROP TABLE IF EXISTS {0}", m_faultsTable));
+				Execute(string.Format("CREATE TABLE {0} ([UniqueRef] NVARCHAR(255) NOT NULL)", m_faultsTable));
 			}
 
 			// The server reads the file while it is open here.
@@ -95,7 +97,7 @@ namespace addressing.DataAccess
 				// A resumed run leaves out the records that an earlier run finished.
 				if (m_config.IsRespawn)
 					sql.AppendFormat(" {0} {1} NOT IN (SELECT [UniqueRef] FROM {2} WHERE [Status] = 0)",
-						m_settings.SourceSettings.Tables.Exists(t => t.WhereConditions.Count > 0) ? "AND" : "WHERE", uniqueRef, progress);
+						m_settings.SourceSettings.Tables.Exists(t => t.WhereConditions.Count > 0) ? "AND" : "WHERE", uniqueRef, m_progressTable);
 				sql.AppendFormat(" ORDER BY {0}", uniqueRef);
 				command.CommandText = sql.ToString();
 				command.CommandTimeout = 0;
@@ -129,28 +131,27 @@ namespace addressing.DataAccess
 		/// </summary>
 		public override void LogRecord(string uniqueRef, int fatal, ref bool isFatalRecord)
 		{
-			string progress = GetFormattedTableName(m_settings.OutputSettings.ProgressTableName);
 			lock (m_writeLock)
 			{
 				if (fatal == 1)
 				{
 					object state;
-					using (SqlCommand command = new SqlCommand(string.Format("SELECT [Status] FROM {0} WHERE [UniqueRef] = @ref", progress), m_writeConnection))
+					using (SqlCommand command = new SqlCommand(string.Format("SELECT [Status] FROM {0} WHERE [UniqueRef] = @ref", m_progressTable), m_writeConnection))
 					{
 						command.Parameters.AddWithValue("@ref", uniqueRef);
 						state = command.ExecuteScalar();
 					}
 					isFatalRecord = state != null && Convert.ToInt32(state) == 1;
 					if (isFatalRecord)
-						Execute(string.Format("INSERT INTO {0} ([UniqueRef]) VALUES (@ref)", GetFormattedTableName(m_settings.OutputSettings.FaultsTableName)), uniqueRef);
+						Execute(string.Format("INSERT INTO {0} ([UniqueRef]) VALUES (@ref)", m_faultsTable), uniqueRef);
 					else if (state != null)
-						Execute(string.Format("UPDATE {0} SET [Status] = 1 WHERE [UniqueRef] = @ref", progress), uniqueRef);
+						Execute(string.Format("UPDATE {0} SET [Status] = 1 WHERE [UniqueRef] = @ref", m_progressTable), uniqueRef);
 					else
-						Execute(string.Format("INSERT INTO {0} ([UniqueRef], [Status]) VALUES (@ref, 1)", progress), uniqueRef);
+						Execute(string.Format("INSERT INTO {0} ([UniqueRef], [Status]) VALUES (@ref, 1)", m_progressTable), uniqueRef);
 				}
 				else
 				{
-					Execute(string.Format("UPDATE {0} SET [Status] = 2 WHERE [UniqueRef] = @ref", progress), uniqueRef);
+					Execute(string.Format("UPDATE {0} SET [Status] = 2 WHERE [UniqueRef] = @ref", m_progressTable), uniqueRef);
 					m_finishedRefs.Add(uniqueRef);
 					if (!m_firstBlockProcessed || m_bufferedRows >= BLOCK_SIZE)
 						LoadBlock();
@@ -209,9 +210,8 @@ namespace addressing.DataAccess
 				m_bulkWriter.BaseStream.SetLength(0);
 				m_bufferedRows = 0;
 			}
-			string progress = GetFormattedTableName(m_settings.OutputSettings.ProgressTableName);
 			foreach (string uniqueRef in m_finishedRefs)
-				Execute(string.Format("UPDATE {0} SET [Status] = 0 WHERE [UniqueRef] = @ref", progress), uniqueRef);
+				Execute(string.Format("UPDATE {0} SET [Status] = 0 WHERE [UniqueRef] = @ref", m_progressTable), uniqueRef);
 			m_finishedRefs.Clear();
 			m_firstBlockProcessed = true;
 		}
