@@ -51,7 +51,7 @@ namespace Tests
             psi.EnvironmentVariables["DISPLAY"] = Run.Display();
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             var p = Process.Start(psi);
-            Thread.Sleep(4000);
+            Run.WaitForWindow("^Hosted Service .*Options$");
             return p;
         }
 
