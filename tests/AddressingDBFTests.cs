@@ -46,7 +46,7 @@ namespace Tests
             finally { File.Delete(fatal); }
             Assert.Equal(new[] { "D1|0", "D2|1" }, Rows(Path.Combine(dbf, "faults.dbf")).ConvertAll(r => r.Substring(0, 4)));
 
-            run.Process(run.Load(resume: true));
+            run.Process(run.Rerun(resume: true));
             // D5 is inactive; D3 gets its company from the joined table; D2 failed as the record the
             // earlier run died on.
             Assert.Equal(new[]
@@ -58,7 +58,7 @@ namespace Tests
             }, Rows(Path.Combine(dbf, "customers_out.dbf")));
             Assert.Equal(new[] { "D1|0", "D2|0", "D3|0", "D4|0" }, Rows(Path.Combine(dbf, "faults.dbf")));
             Assert.Equal(new[] { "4|<Progress records=\"3\" total=\"4\" />" }, Rows(Path.Combine(dbf, "progresslog.dbf")));
-            Assert.Contains("Error processing record 'D2' - A fatal exception was encountered whilst processing the record.", run.Progress);
+            Assert.Contains("Error processing record 'D2' - A fatal exception was encountered whilst processing the record.", run.ProgressOf("Progress2.txt"));
         }
     }
 }

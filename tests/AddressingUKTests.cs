@@ -82,12 +82,12 @@ namespace Tests
             Assert.Equal("Processor Error: An error occured in a processor thread", error.Message);
             Assert.Equal("fatal exception test", error.InnerException.InnerException.Message);
 
-            run.Process(run.Load(resume: true));
+            run.Process(run.Rerun(resume: true));
             var expected = new List<string>(Corrected);
             expected[1] = "U2|22 Chrch Lane||York|YO1 7HH|York|||N|None|None";
             Assert.Equal(expected, Sqlite.Rows(run.Db, Select));
             Assert.Equal(new[] { "U2" }, Sqlite.Rows(run.Db, "SELECT UniqueRef FROM Faults"));
-            Assert.Contains("Error processing record 'U2' - A fatal exception was encountered whilst processing the record.", run.Progress);
+            Assert.Contains("Error processing record 'U2' - A fatal exception was encountered whilst processing the record.", run.ProgressOf("Progress2.txt"));
         }
 
         [Fact]
@@ -121,10 +121,9 @@ namespace Tests
             string store = Path.Combine(run.Dir, "exceptions_3.txt");
             Assert.Equal("Error processing record 'X005' - The supplied address was empty.\n", File.ReadAllText(store).Replace("\r", ""));
 
-            // The next run reports the stored exceptions and removes the store. (Its own progress
-            // file: the cancelled run's timer still runs in this process.)
-            run.Process(run.Load(edit: x => x.Replace("Progress.txt", "Progress2.txt")));
-            Assert.StartsWith("COMPLETE\nExceptions (1)\nError processing record 'X005'", File.ReadAllText(Path.Combine(run.Dir, "Progress2.txt")).Replace("\r", ""));
+            // The next run reports the stored exceptions and removes the store.
+            run.Process(run.Rerun(resume: false));
+            Assert.StartsWith("COMPLETE\nExceptions (1)\nError processing record 'X005'", run.ProgressOf("Progress2.txt"));
             Assert.False(File.Exists(store));
         }
 

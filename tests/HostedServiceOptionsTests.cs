@@ -214,7 +214,9 @@ namespace Tests
                 Key("space");
                 Assert.True(p.WaitForExit(10000));
                 Assert.Equal(1, p.ExitCode);
-                Assert.Equal("cancel", p.StandardError.ReadToEnd().Trim());
+                // The last line: Mono's X driver may warn first ("Could not set X locale modifiers").
+                string[] errors = p.StandardError.ReadToEnd().Trim().Split('\n');
+                Assert.Equal("cancel", errors[errors.Length - 1]);
             }
         }
     }

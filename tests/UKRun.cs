@@ -76,6 +76,14 @@ namespace Tests
             new Processor(cfg, Stats, parent, false, Licence).Run();
         }
 
-        public string Progress => File.ReadAllText(Path.Combine(Dir, "Progress.txt")).Replace("\r", "");
+        public string Progress => ProgressOf("Progress.txt");
+
+        public string ProgressOf(string file) => File.ReadAllText(Path.Combine(Dir, file)).Replace("\r", "");
+
+        /// <summary>
+        /// A rerun with a progress file of its own: the timer of a run that failed in this process
+        /// still writes the first one.
+        /// </summary>
+        public Configuration Rerun(bool resume) => Load(resume, x => x.Replace("Progress.txt", "Progress2.txt"));
     }
 }
