@@ -22,11 +22,16 @@ namespace Tests
             }
         }
 
-        private static string Serve(TextReader input, int? parent = null)
+        private static string Serve(TextReader input, int? parent = null, Licence licence = null, string config = Config)
         {
             new UKRun();
+            licence = licence ?? new Licence { UKAddr = true };
             var cfg = new Configuration(true, false);
-            cfg.Load(Config, Configuration.LoadTypes.XmlString, new Statistics(), false);
+            cfg.Load(config, Configuration.LoadTypes.XmlString, new Statistics(), false);
+            // As Program.Main: the server serves only the licensed engines.
+            cfg.GBSettings.Enabled &= licence.UKAddr;
+            cfg.DatatechSettings.Enabled &= licence.USAddr;
+            cfg.WelleraSettings.Enabled &= licence.IntAddr;
             TextReader stdin = Console.In;
             TextWriter stdout = Console.Out;
             var output = new StringWriter();
@@ -61,6 +66,25 @@ namespace Tests
             Assert.Contains("\tScore=90\t", answers[1]);
             Assert.Contains("\tScore=0\t", answers[2]);
             Assert.Contains("\tErrorCode=NOMAN         \tPassingLevel=None", answers[2]);
+        }
+
+        [Fact]
+        public void ServesOnlyTheLicensedEngines()
+        {
+            const string allEngines = "<configuration><apiSettings/></configuration>";
+            string us = "Address1=12 Main St\tTown=New York\tState=NY\tZip=10001\n";
+            string uk = "Address1=1 High Street\tTown=Leeds\tPostcode=LS1 1AA\n";
+            Assert.StartsWith("AddressingEngine=UK\t", Serve(new StringReader(us), null, new Licence { UKAddr = true }, allEngines));
+            Assert.StartsWith("AddressingEngine=INT\t", Serve(new StringReader(uk), null, new Licence { IntAddr = true }, allEngines));
+        }
+
+        [Fact]
+        public void AnswersABadRequestWithItsReason()
+        {
+            string[] answers = Serve(new StringReader("\nColour=red\nno equals sign\n")).Replace("\r", "").TrimEnd('\n').Split('\n');
+            Assert.Equal(3, answers.Length);
+            foreach (string answer in answers)
+                Assert.EndsWith("\tErrorMessage=Error processing record '' - The supplied address was empty.", answer);
         }
 
         [Fact]

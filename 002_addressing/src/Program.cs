@@ -183,6 +183,9 @@ using CapClAsm;
 
                 if (server)
                 {
+                    cfg.GBSettings.Enabled = processUK;
+                    cfg.DatatechSettings.Enabled = processUS;
+                    cfg.WelleraSettings.Enabled = processInt;
                     using (Server.Server s = new Server.Server(cfg, stats, parentID))
                     {
                         s.Run();

@@ -720,7 +720,8 @@ namespace addressing.Core
             try
             {
                 address.Fail(m_addressScorer, ex.Message);
-                dbObject.SendData(address, m_api);
+                if (dbObject != null)
+                    dbObject.SendData(address, m_api);
                 // The message list is capped at about 200 entries to bound memory on large runs.
                 if (m_exceptionMessages.Count <= 200)
                     m_exceptionMessages.Add(string.Format("Error processing record '{0}' - {1}", address.UniqueRef, ex.Message));
