@@ -67,12 +67,16 @@ namespace Tests
                 Sqlite.Rows(run.Db, Select));
         }
 
-        [Fact]
-        public void FatalRecordFailsAloneOnResume()
+        [Theory]
+        [InlineData(1, "U2|22 Chrch Lane||York|YO1 7HH|York|||N|None|None")]
+        // On the last row the fault shows only once the threads have finished.
+        [InlineData(4, "U5||||||||N|None|None")]
+        public void FatalRecordFailsAloneOnResume(int row, string failed)
         {
             var run = new UKRun(Rows);
+            string id = "U" + (row + 1);
             string fatal = Path.Combine(Configuration.GetCurrentFolder(), "fatalrecord.txt");
-            File.WriteAllText(fatal, "U2");
+            File.WriteAllText(fatal, id);
             Exception error;
             try
             {
@@ -81,13 +85,14 @@ namespace Tests
             finally { File.Delete(fatal); }
             Assert.Equal("Processor Error: An error occured in a processor thread", error.Message);
             Assert.Equal("fatal exception test", error.InnerException.InnerException.Message);
+            Assert.Equal(new[] { "1" }, Sqlite.Rows(run.Db, "SELECT Status FROM Progress WHERE UniqueRef = '" + id + "'"));
 
             run.Process(run.Rerun(resume: true));
             var expected = new List<string>(Corrected);
-            expected[1] = "U2|22 Chrch Lane||York|YO1 7HH|York|||N|None|None";
+            expected[row] = failed;
             Assert.Equal(expected, Sqlite.Rows(run.Db, Select));
-            Assert.Equal(new[] { "U2" }, Sqlite.Rows(run.Db, "SELECT UniqueRef FROM Faults"));
-            Assert.Contains("Error processing record 'U2' - A fatal exception was encountered whilst processing the record.", run.ProgressOf("Progress2.txt"));
+            Assert.Equal(new[] { id }, Sqlite.Rows(run.Db, "SELECT UniqueRef FROM Faults"));
+            Assert.Contains("Error processing record '" + id + "' - A fatal exception was encountered whilst processing the record.", run.ProgressOf("Progress2.txt"));
         }
 
         [Fact]

@@ -209,6 +209,13 @@ namespace addressing
 						maxErrorsHit = true;
 				}
 
+				// A fault on one of the last records shows only once the threads have finished.
+				foreach (ProcessorThread processorThread in m_processorThreads)
+				{
+					if (processorThread.ThreadException != null)
+						throw new Exception("An error occured in a processor thread", processorThread.ThreadException);
+				}
+
 				DebugLog.WriteLine("All ProcessorThread instances exited");
 
 				// Print some stats.

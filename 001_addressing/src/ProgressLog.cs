@@ -136,8 +136,10 @@ namespace addressing
 				System.Diagnostics.Trace.WriteLine(String.Format("Unable to log progress - {0}", ex.Message));
 			}
 
-			// Releases the flag taken by CompareExchange, including after a caught failure.
-			Interlocked.Exchange(ref m_logging, 0);
+			// A tick's write releases the flag taken by CompareExchange, including after a caught
+			// failure. The final message keeps it, so no later tick overwrites that message.
+			if (finalMessage == null)
+				Interlocked.Exchange(ref m_logging, 0);
 		}
 	}
 }
