@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using addressing;
 using addressing.APIConfiguration;
@@ -32,6 +33,10 @@ namespace Tests
             "U5||||||||N|None|None",
         };
 
+        private static readonly string MailFormat = "\"dbo.CustomersOut\" useMailingFormat=\"true\"/><mailingFormatColumns>" +
+            string.Concat(Array.ConvertAll(new[] { "address1", "address2", "address3", "address4", "address5", "postcode" },
+                element => "<" + element + " columnName=\"Mail_" + element + "\" maxColumnWidth=\"40\"/>")) + "</mailingFormatColumns>";
+
         private static List<string> Many(int count, int blankAt = -1)
         {
             var rows = new List<string>();
@@ -46,9 +51,18 @@ namespace Tests
         public void BatchRunCorrectsUKAddresses(int threads)
         {
             var run = new UKRun(Rows);
-            run.Process(run.Load(edit: x => x.Replace("<threadCount value=\"1\"/>", "<threadCount value=\"" + threads + "\"/>")));
+            run.Process(run.Load(edit: x => x.Replace("<threadCount value=\"1\"/>", "<threadCount value=\"" + threads + "\"/>").Replace("\"dbo.CustomersOut\"/>", MailFormat)));
 
-            Assert.Equal(Corrected, Sqlite.Rows(run.Db, Select));
+            // Each row ends in its mailing block: the address lines, town and county, then the postcode.
+            string[] mail =
+            {
+                "|1 High Street|Leeds|West Yorkshire|||LS1 1AA",
+                "|Flat 2|22 Church Lane|York|North Yorkshire||YO1 7HH",
+                "|Acme Ltd|Acme House|10 Station Road, Headingley|Leeds|West Yorkshire|LS6 2BB",
+                "|99 Nowhere Road|Atlantis||||ZZ9 9ZZ",
+                "||||||",
+            };
+            Assert.Equal(Corrected.Zip(mail, string.Concat), Sqlite.Rows(run.Db, Select));
             Assert.Equal("COMPLETE\nExceptions (1)\nError processing record 'U5' - The supplied address was empty.\n\n", run.Progress);
             Assert.Equal(new[] { "3|<Progress records=\"5\" total=\"5\" />" }, Sqlite.Rows(run.Db, "SELECT * FROM ProgressLog"));
             Assert.False(File.Exists(Path.Combine(run.Dir, "exceptions_3.txt")));

@@ -285,12 +285,15 @@ namespace addressing.DataAccess
 
 			if (output.UseMailFormat)
 			{
-				// The non-empty address lines, corrected or from the source, then the postcode.
+				// The non-empty address lines, town and county, corrected or from the source, then
+				// the postcode.
 				List<string> lines = new List<string>();
 				if (corrected)
 				{
 					for (FieldDictionary.AddressField field = FieldDictionary.AddressField.Address1; field <= FieldDictionary.AddressField.Address12; field++)
 						lines.Add(address.GetOutputElement(field));
+					lines.Add(address.GetOutputElement(FieldDictionary.AddressField.Town));
+					lines.Add(address.GetOutputElement(FieldDictionary.AddressField.Region));
 				}
 				else
 				{

@@ -297,6 +297,9 @@ namespace addressing.DataAccess
 				for (int i = 0; i < columns.Count; i++)
 				{
 					string name = columns[i].Key.Length > 10 ? columns[i].Key.Substring(0, 10) : columns[i].Key;
+					// A name that repeats an earlier one ends in a digit instead of its last character.
+					for (int n = 1; file.Names.Contains(name); n++)
+						name = name.Substring(0, name.Length - 1) + n;
 					Encoding.ASCII.GetBytes(name, 0, name.Length, fields, 32 * i);
 					fields[32 * i + 11] = (byte)'C';
 					fields[32 * i + 16] = (byte)columns[i].Value;
