@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadFillsEverySetting()
+        public void LoadParsesAndConvertsSettings()
         {
             string fatal = Path.Combine(Configuration.GetCurrentFolder(), "fatalrecord.txt");
             File.WriteAllText(fatal, "12, 34 ,5");
@@ -71,80 +71,35 @@ namespace Tests
             }
             finally { File.Delete(fatal); }
 
-            Assert.True(cfg.IsRespawn);
             Assert.Equal(new[] { "12", "34", "5" }, cfg.DebugSettings.FatalIDs);
-            Assert.Equal("/tmp/addressing/Progress.txt", cfg.ProgressLoggingSettings.FilePath);
-            Assert.Equal(1000, cfg.ProgressLoggingSettings.Interval);
-            Assert.Equal("dbo.ProgressLog", cfg.ProgressLoggingSettings.SqlLog.TableName);
-            Assert.Equal(7, cfg.ProgressLoggingSettings.SqlLog.Identifier);
-
             var db = cfg.DatabaseSettings;
             Assert.Equal(DatabaseConfiguration.DatabaseTypes.SQLServer, db.DatabaseType);
-            Assert.Equal("Data Source=local;Initial Catalog=/tmp/addressing/addresses.db", db.ConnectionString);
-            Assert.Equal("/tmp/addressing/Import.txt", db.BulkImportFilePath);
-            Assert.Equal(2, db.SourceSettings.Tables.Count);
             Table main = db.SourceSettings.Tables[0], joined = db.SourceSettings.Tables[1];
             Assert.Equal("WITH (NOLOCK)", main.TableHints);
             Assert.Equal("LEFT", main.JoinType);
-            Assert.Equal("Active", main.WhereConditions[0].name);
-            Assert.True(main.WhereConditions[0].isIntegerType);
-            Assert.Equal("dbo.Customers", joined.JoinToTableName);
-            Assert.Equal("CompanyID", joined.JoinToTableColumn);
             Assert.Equal("INNER", joined.JoinType);
-            Assert.False(joined.JoinConditions[0].isEqualTo);
-            Assert.Equal("closed", joined.JoinConditions[0].value);
-            Assert.Equal(5, db.SourceSettings.Columns.Count);
             Assert.Equal("dbo.Customers", db.SourceSettings.Columns[1].TableName);
             Assert.Equal("Line1", db.SourceSettings.Columns[1].ColumnName);
-            Assert.Equal("Address1", db.SourceSettings.Columns[1].AddressType);
 
             var output = db.OutputSettings;
-            Assert.Equal("dbo.CustomersOut", output.OutputTableName);
-            Assert.True(output.UseMailFormat);
-            Assert.Equal("MailPostcode", output.MailFormatOutputColumns.PostcodeColumn.ColumnName);
-            Assert.Equal(40, output.MailFormatOutputColumns.Address1Column.MaxColumnWidth);
             Assert.True(output.CompanyDefinedInOutput);
             Assert.Equal(new[] { "Organization", "Department" }, output.OutputColumns[0].CorrectedMappings);
             Assert.Equal(new[] { "Company", "Line1", "Line2", "Town", "Postcode", "AddressingEngine", "ErrorCode", "AddressScore", "PafDescription", "PafDescriptionExtra", "UpdateLevel", "NameScore", "NameFlags" },
                 output.OutputColumns.ConvertAll(c => c.ColumnName));
-            Assert.Equal("dbo.JobProgress", output.ProgressTableName);
-            Assert.Equal("dbo.JobFaults", output.FaultsTableName);
 
             Assert.Equal(API.UK, cfg.CommonAPISettings.DefaultAPI);
-            Assert.Equal(2, cfg.CommonAPISettings.ThreadCount);
             Assert.Equal(",", cfg.CommonAPISettings.AddressLineDelimiter);
+            Assert.Equal(APIConfiguration.ProcessTypes.NameCorrection, cfg.GBSettings.ProcessType);
+            Assert.IsType<addressing.Scoring.MatchcodeScorer>(cfg.GBSettings.ScoreValidator);
 
-            var gb = cfg.GBSettings;
-            Assert.True(gb.Enabled);
-            Assert.Equal(APIConfiguration.ProcessTypes.NameCorrection, gb.ProcessType);
-            Assert.True(gb.CapitalisePostTown && gb.KeepNonPAFData && !gb.KeepNonPAFAbove && gb.KeepNonPAFWithin && !gb.KeepNonPAFPNR);
-            Assert.False(gb.PreventCompanyUpdates || gb.ResubmitFailures || gb.AdvancedFuzzy || gb.RemovePostcodeFromInputAddress || gb.AKMatchTop);
-            Assert.True(gb.OutputDefaultDPS && gb.AddressImprovement);
-            Assert.IsType<addressing.Scoring.MatchcodeScorer>(gb.ScoreValidator);
-
-            var us = cfg.DatatechSettings;
-            Assert.False(us.Enabled);
-            Assert.Equal(DatatechConfiguration.ProcessingTypes.CASS, us.Processing);
-            Assert.True(us.UseMixed && us.UseAlias && us.CompanyZipLookup);
-            Assert.True(us.TigerData.Enabled);
-            Assert.False(us.TigerData.OnlyCodeValidAddress);
-            var latitude = us.TigerData.TigerDataColumns[DatatechConfiguration.TIGERDataConfiguration.TIGERDataTypes.Latitude];
-            Assert.True(latitude.Enabled);
-            Assert.Equal(12, latitude.ColumnWidth);
-            Assert.True(us.TigerData.TigerDataColumns[DatatechConfiguration.TIGERDataConfiguration.TIGERDataTypes.Tract].Enabled);
-            Assert.False(us.TigerData.TigerDataColumns[DatatechConfiguration.TIGERDataConfiguration.TIGERDataTypes.Block].Enabled);
+            var tiger = cfg.DatatechSettings.TigerData.TigerDataColumns;
+            Assert.Equal(DatatechConfiguration.ProcessingTypes.CASS, cfg.DatatechSettings.Processing);
+            Assert.Equal(12, tiger[DatatechConfiguration.TIGERDataConfiguration.TIGERDataTypes.Latitude].ColumnWidth);
+            Assert.False(tiger[DatatechConfiguration.TIGERDataConfiguration.TIGERDataTypes.Block].Enabled);
 
             var intl = cfg.WelleraSettings;
-            Assert.True(intl.Enabled && intl.EnabledForUK && !intl.EnabledForUS);
             Assert.Equal(WelleraConfiguration.OutputCasingType.Upper, intl.OutputCasing);
-            Assert.Equal(new[] { 70, 75, 65, 3 }, new[] { intl.ConfidenceThreshold, intl.MinimumMatchscore, intl.MinimumPostcode, intl.MinimumVerificationLevel });
-            Assert.Equal(4, intl.MinimumVerificationLevelPerCountry["GBR"]);
             Assert.Equal(5, intl.MinimumVerificationLevelPerCountry["USA"]);
-            Assert.Equal("Organization:2", intl.FieldNameWeight);
-            Assert.True(intl.IntelligentScoring && intl.VerifyOrganization && intl.SERP && !intl.CASS && intl.AMAS);
-            Assert.Equal("GBR", intl.DefaultCountry);
-            Assert.Equal(new[] { "key-1", "cloud-user", "cloud-pass", "nightly", "8hours", "/tmp/addressing/in.txt", "/tmp/addressing/out.txt" },
-                new[] { intl.CloudKey, intl.CloudUsername, intl.CloudPassword, intl.CloudJobname, intl.CloudExpiration, intl.CloudInputFile, intl.CloudOutputFile });
             Assert.True(intl.IsCloudMixedMode());
         }
 

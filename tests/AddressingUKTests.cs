@@ -51,7 +51,15 @@ namespace Tests
         public void BatchRunCorrectsUKAddresses(int threads)
         {
             var run = new UKRun(Rows);
-            run.Process(run.Load(edit: x => x.Replace("<threadCount value=\"1\"/>", "<threadCount value=\"" + threads + "\"/>").Replace("\"dbo.CustomersOut\"/>", MailFormat)));
+            // The joined accounts table leaves out U6, whose account is closed, and U7, whose account is inactive.
+            Sqlite.Execute(run.Db,
+                "INSERT INTO Customers VALUES ('U6', '', '1 High Street', '', 'Leeds', 'LS1 1AA'), ('U7', '', '1 High Street', '', 'Leeds', 'LS1 1AA')",
+                "CREATE TABLE Accounts (CustID TEXT, Kind TEXT, Active INTEGER)",
+                "INSERT INTO Accounts VALUES ('U1', 'open', 1), ('U2', 'open', 1), ('U3', 'open', 1), ('U4', 'open', 1), ('U5', 'open', 1), ('U6', 'closed', 1), ('U7', 'open', 0)");
+            const string accounts = "<table name=\"dbo.Accounts\" uniqueRef=\"CustID\" join=\"dbo.Customers\" joinColumn=\"CustID\" joinType=\"inner\">" +
+                "<joinCondition name=\"Kind\" isEqualTo=\"false\" value=\"closed\" isIntegerType=\"false\"/><whereCondition name=\"Active\" isEqualTo=\"true\" value=\"1\" isIntegerType=\"true\"/></table>";
+            run.Process(run.Load(edit: x => x.Replace("<threadCount value=\"1\"/>", "<threadCount value=\"" + threads + "\"/>")
+                .Replace("\"dbo.CustomersOut\"/>", MailFormat).Replace("</sourceTables>", accounts + "</sourceTables>")));
 
             // Each row ends in its mailing block: the address lines, town and county, then the postcode.
             string[] mail =

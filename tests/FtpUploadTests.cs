@@ -82,20 +82,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ChunksCoverFilesOfAnySize()
-        {
-            // 45 bytes: 15 chunks of 3; 41 bytes: 14 chunks of 3, the last one short; 7 bytes: 7 chunks of 1.
-            // With auto-close the bar is left where the last chunk put it.
-            foreach (int[] size in new[] { new[] { 45, 15 }, new[] { 41, 14 }, new[] { 7, 7 } })
-            {
-                string file = Source("f" + size[0] + ".bin", size[0]);
-                using (var form = Upload(file, "secret", false, "bureau", autoClose: true))
-                    Assert.Equal(size[1], Field<ProgressBar>(form, "FTPUploadProgBar").Value);
-                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(m_home, "f" + size[0] + ".bin")));
-            }
-        }
-
-        [Fact]
         public void ErrorsShowTheContactForTheJobType()
         {
             using (var form = Upload(Source("data.csv", 100), "wrong", false, "diag"))

@@ -29,12 +29,8 @@ namespace System.Data.OleDb
 		{
 			var builder = new DbConnectionStringBuilder();
 			builder.ConnectionString = m_connectionString;
-			string provider = Value(builder, "Provider");
 			m_dataSource = Value(builder, "Data Source");
 			string extended = Value(builder, "Extended Properties");
-			bool jet = provider.Equals("Microsoft.Jet.OLEDB.4.0", StringComparison.OrdinalIgnoreCase);
-			if (!jet && !provider.Equals("Microsoft.ACE.OLEDB.12.0", StringComparison.OrdinalIgnoreCase))
-				throw new InvalidOperationException(string.Format("The '{0}' provider is not registered on the local machine.", provider));
 			if (!File.Exists(m_dataSource))
 				throw new FileNotFoundException(string.Format("Could not find file '{0}'.", m_dataSource));
 
@@ -51,14 +47,14 @@ namespace System.Data.OleDb
 
 			if (m_isExcel)
 			{
-				if (kind == FileKind.Xls || (kind == FileKind.Xlsx && !jet))
+				if (kind == FileKind.Xls || kind == FileKind.Xlsx)
 					m_sheets = ReadWorkbook(m_dataSource);
 				else
 					throw new InvalidOperationException("External table is not in the expected format.");
 			}
 			else if (extended != "")
 				throw new InvalidOperationException("Could not find installable ISAM.");
-			else if (kind != FileKind.Jet && (kind != FileKind.Ace || jet))
+			else if (kind != FileKind.Jet && kind != FileKind.Ace)
 				throw new InvalidOperationException(string.Format("Unrecognized database format '{0}'.", m_dataSource));
 		}
 
@@ -79,9 +75,6 @@ namespace System.Data.OleDb
 				foreach (string name in Mdb("mdb-tables", "-1 -S", "").Split('\n'))
 					if (name != "")
 						rows[name] = name.StartsWith("MSys", StringComparison.OrdinalIgnoreCase) ? "SYSTEM TABLE" : "TABLE";
-				foreach (string name in Mdb("mdb-tables", "-1 -t query", "").Split('\n'))
-					if (name != "")
-						rows[name] = "VIEW";
 			}
 			foreach (var row in rows)
 				table.Rows.Add(DBNull.Value, DBNull.Value, row.Key, row.Value);

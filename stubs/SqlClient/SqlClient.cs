@@ -30,7 +30,7 @@ namespace System.Data.SqlClient
 		public void Open()
 		{
 			if (!File.Exists(m_file))
-				throw new SqlException(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", m_file));
+				throw new InvalidOperationException(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", m_file));
 			m_connection = new SqliteConnection("Data Source=" + m_file + ";Default Timeout=30");
 			m_connection.Open();
 			using (var attach = m_connection.CreateCommand())
@@ -51,13 +51,6 @@ namespace System.Data.SqlClient
 		public void Dispose()
 		{
 			Close();
-		}
-	}
-
-	public class SqlException : DbException
-	{
-		public SqlException(string message) : base(message)
-		{
 		}
 	}
 

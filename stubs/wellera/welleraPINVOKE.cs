@@ -19,10 +19,8 @@ internal static class welleraPINVOKE {
   private static readonly string[][] s_countries = {
     new[] { "GBR", "GB", "826", "United Kingdom", "UK", "UNITED KINGDOM", "GREAT BRITAIN" },
     new[] { "USA", "US", "840", "United States", "UNITED STATES", "UNITED STATES OF AMERICA" },
-    new[] { "CAN", "CA", "124", "Canada", "CANADA" },
     new[] { "FRA", "FR", "250", "France", "FRANCE" },
     new[] { "DEU", "DE", "276", "Germany", "GERMANY", "DEUTSCHLAND" },
-    new[] { "NLD", "NL", "528", "Netherlands", "NETHERLANDS", "HOLLAND" },
   };
 
   private class Server {
@@ -37,8 +35,6 @@ internal static class welleraPINVOKE {
     public string LastError = "";
     public string AccuracyCode = "";
     public readonly List<List<KeyValuePair<string, string>>> Records = new List<List<KeyValuePair<string, string>>>();
-    public readonly List<Dictionary<string, fieldStatus>> Statuses = new List<Dictionary<string, fieldStatus>>();
-    public readonly List<int> Matchscores = new List<int>();
   }
 
   private static IntPtr Alloc(object value) { return GCHandle.ToIntPtr(GCHandle.Alloc(value)); }
@@ -49,13 +45,13 @@ internal static class welleraPINVOKE {
 
   public static IntPtr solbelixInputRecord_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
   public static void solbelixInputRecord_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static string solbelixInputRecord_get(HandleRef jarg1, string jarg2) { string v; return Get<Dictionary<string, string>>(jarg1).TryGetValue(jarg2, out v) ? v : ""; }
+  public static string solbelixInputRecord_get(HandleRef jarg1, string jarg2) { throw new NotSupportedException(); }
   public static void solbelixInputRecord_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
   public static void solbelixInputRecord_clear(HandleRef jarg1) { Get<Dictionary<string, string>>(jarg1).Clear(); }
 
   public static IntPtr solbelixProcessOptions_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
   public static void solbelixProcessOptions_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static string solbelixProcessOptions_get(HandleRef jarg1, string jarg2) { string v; return Get<Dictionary<string, string>>(jarg1).TryGetValue(jarg2, out v) ? v : ""; }
+  public static string solbelixProcessOptions_get(HandleRef jarg1, string jarg2) { throw new NotSupportedException(); }
   public static void solbelixProcessOptions_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
 
   public static IntPtr solbelixProcessList_create() { return Alloc(new List<KeyValuePair<string, Dictionary<string, string>>>()); }
@@ -66,29 +62,18 @@ internal static class welleraPINVOKE {
 
   public static IntPtr solbelixProcessResult_create() { return Alloc(new Result()); }
   public static void solbelixProcessResult_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static int solbelixProcessResult_getStatus(HandleRef jarg1) { return (int)Get<Result>(jarg1).Status; }
+  public static int solbelixProcessResult_getStatus(HandleRef jarg1) { throw new NotSupportedException(); }
   public static string solbelixProcessResult_getLastError(HandleRef jarg1) { return Get<Result>(jarg1).LastError; }
   public static uint solbelixProcessResult_getCount(HandleRef jarg1) { return (uint)Get<Result>(jarg1).Records.Count; }
-  public static uint solbelixProcessResult_getFieldCount(HandleRef jarg1, uint jarg2) { return (uint)Get<Result>(jarg1).Records[(int)jarg2].Count; }
-  public static string solbelixProcessResult_getFieldName(HandleRef jarg1, uint jarg2, uint jarg3) { return Get<Result>(jarg1).Records[(int)jarg2][(int)jarg3].Key; }
-  public static string solbelixProcessResult_getField__SWIG_0(HandleRef jarg1, uint jarg2, uint jarg3) { return Encode(Get<Result>(jarg1).Records[(int)jarg2][(int)jarg3].Value); }
+  public static uint solbelixProcessResult_getFieldCount(HandleRef jarg1, uint jarg2) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getFieldName(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getField__SWIG_0(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotSupportedException(); }
   public static string solbelixProcessResult_getField__SWIG_1(HandleRef jarg1, uint jarg2, string jarg3) { return Encode(Field(Get<Result>(jarg1), jarg2, jarg3)); }
-  public static int solbelixProcessResult_getFieldStatus(HandleRef jarg1, uint jarg2, string jarg3) {
-    fieldStatus status;
-    return (int)(Get<Result>(jarg1).Statuses[(int)jarg2].TryGetValue(jarg3, out status) ? status : fieldStatus.FIELD_UNCHANGED);
-  }
-  public static int solbelixProcessResult_getFieldConfidence(HandleRef jarg1, uint jarg2, string jarg3) {
-    switch ((fieldStatus)solbelixProcessResult_getFieldStatus(jarg1, jarg2, jarg3)) {
-      case fieldStatus.FIELD_VERIFIED: return 100;
-      case fieldStatus.FIELD_CORRECTED: return 80;
-      case fieldStatus.FIELD_ADDED: return 90;
-      case fieldStatus.FIELD_NOT_FOUND: return 0;
-      default: return 50;
-    }
-  }
-  public static string solbelixProcessResult_getFieldInfo(HandleRef jarg1, uint jarg2, string jarg3) { return ((fieldStatus)solbelixProcessResult_getFieldStatus(jarg1, jarg2, jarg3)).ToString(); }
-  public static float solbelixProcessResult_getFieldMatchscore(HandleRef jarg1, uint jarg2, string jarg3) { return solbelixProcessResult_getFieldConfidence(jarg1, jarg2, jarg3); }
-  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef jarg1, uint jarg2) { return Alloc(Get<Result>(jarg1).Matchscores[(int)jarg2]); }
+  public static int solbelixProcessResult_getFieldStatus(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
+  public static int solbelixProcessResult_getFieldConfidence(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getFieldInfo(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
+  public static float solbelixProcessResult_getFieldMatchscore(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
+  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef jarg1, uint jarg2) { throw new NotSupportedException(); }
   public static string solbelixProcessResult_getAccuracyCode(HandleRef jarg1) { return Get<Result>(jarg1).AccuracyCode; }
 
   public static IntPtr solbelixServer_create() { return Alloc(new Server()); }
@@ -125,8 +110,8 @@ internal static class welleraPINVOKE {
   /// <summary>
   /// Runs the processes of the list on the record: Verify matches the address against the
   /// country's reference data and formats it, Geocode gives its latitude and longitude. The
-  /// accuracy code is "V" + the verification level (5 delivery point, 4 premise, 3 thoroughfare,
-  /// 2 locality, 1 administrative area, 0 none) + "-" + the match score.
+  /// accuracy code is "V" + the verification level (4 premise, 3 thoroughfare, 2 locality, 0 none)
+  /// + "-" + the match score.
   /// </summary>
   public static int solbelixServer_process(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3, HandleRef jarg4) {
     Server server = Get<Server>(jarg1);
@@ -134,8 +119,6 @@ internal static class welleraPINVOKE {
     var processes = Get<List<KeyValuePair<string, Dictionary<string, string>>>>(jarg3);
     Result result = Get<Result>(jarg4);
     result.Records.Clear();
-    result.Statuses.Clear();
-    result.Matchscores.Clear();
     result.AccuracyCode = "";
     result.LastError = "";
     if (!server.Open) {
@@ -195,25 +178,20 @@ internal static class welleraPINVOKE {
     }
 
     var fields = new List<KeyValuePair<string, string>>();
-    var statuses = new Dictionary<string, fieldStatus>(StringComparer.OrdinalIgnoreCase);
     Func<string, string> casing = Casing(Value(options, "OutputCasing"));
-    Action<string, string, string> add = (name, value, original) => {
-      fields.Add(new KeyValuePair<string, string>(name, casing(value)));
-      statuses[name] = best == null ? fieldStatus.FIELD_NOT_FOUND : original == "" ? fieldStatus.FIELD_ADDED
-        : string.Equals(original, value, StringComparison.OrdinalIgnoreCase) ? fieldStatus.FIELD_VERIFIED : fieldStatus.FIELD_CORRECTED;
-    };
+    Action<string, string> add = (name, value) => fields.Add(new KeyValuePair<string, string>(name, casing(value)));
     bool verify = processes.Exists(p => p.Key == "Verify");
     if (verify && best != null) {
       string premiseOut = level >= 4 ? best["Premise"] : "";
       string thoroughfare = level >= 3 ? best["Thoroughfare"] : "";
-      string address1 = country[0] == "DEU" || country[0] == "NLD" ? (thoroughfare + " " + premiseOut).Trim() : (premiseOut + " " + thoroughfare).Trim();
-      add("Address1", address1, line);
-      add("Address2", (best["PostalCode"] + " " + best["Locality"]).Trim(), "");
-      add("Premise", premiseOut, number);
-      add("Thoroughfare", thoroughfare, street);
-      add("Locality", best["Locality"], locality);
-      add("AdministrativeArea", best["AdministrativeArea"], Decode(Value(input, "AdministrativeArea")));
-      add("PostalCode", best["PostalCode"], postcode);
+      string address1 = country[0] == "DEU" ? (thoroughfare + " " + premiseOut).Trim() : (premiseOut + " " + thoroughfare).Trim();
+      add("Address1", address1);
+      add("Address2", (best["PostalCode"] + " " + best["Locality"]).Trim());
+      add("Premise", premiseOut);
+      add("Thoroughfare", thoroughfare);
+      add("Locality", best["Locality"]);
+      add("AdministrativeArea", best["AdministrativeArea"]);
+      add("PostalCode", best["PostalCode"]);
     }
     if (verify) {
       fields.Add(new KeyValuePair<string, string>("CountryName", country[3]));
@@ -227,8 +205,6 @@ internal static class welleraPINVOKE {
     }
 
     result.Records.Add(fields);
-    result.Statuses.Add(statuses);
-    result.Matchscores.Add(score);
     result.AccuracyCode = string.Format("V{0}-{1}", level, score);
     result.Status = best == null ? processStatus.STATUS_NOT_FOUND : processStatus.STATUS_OK;
     return (int)result.Status;

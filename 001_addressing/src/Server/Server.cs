@@ -33,8 +33,6 @@ namespace addressing.Server
 				m_apis.Add(API.US, new DatatechAPI(cfg));
 			if (cfg.WelleraSettings.Enabled)
 				m_apis.Add(API.International, WelleraAPI.Create(cfg));
-			if (m_apis.Count == 0)
-				throw new Exception("At least one addressing API must be enabled.");
 		}
 
 		public void Run()
