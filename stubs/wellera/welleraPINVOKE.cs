@@ -31,7 +31,6 @@ internal static class welleraPINVOKE {
   }
 
   private class Result {
-    public processStatus Status = processStatus.STATUS_NOT_FOUND;
     public string LastError = "";
     public string AccuracyCode = "";
     public readonly List<List<KeyValuePair<string, string>>> Records = new List<List<KeyValuePair<string, string>>>();
@@ -122,18 +121,16 @@ internal static class welleraPINVOKE {
     result.AccuracyCode = "";
     result.LastError = "";
     if (!server.Open) {
-      result.Status = processStatus.STATUS_ERROR;
       result.LastError = "No session is open.";
-      return (int)result.Status;
+      return (int)processStatus.STATUS_ERROR;
     }
 
     string countryInput = Decode(Value(input, "Country")).Trim().ToUpper();
     string[] country = s_countries.FirstOrDefault(c => c.Take(3).Contains(countryInput) || c.Skip(3).Any(n => n.ToUpper() == countryInput));
     string referenceFile = country == null ? null : Path.Combine(server.DataPath, country[0] + ".txt");
     if (country == null || !File.Exists(referenceFile)) {
-      result.Status = processStatus.STATUS_ERROR;
       result.LastError = country == null ? "Unknown country: " + countryInput : "No reference data for " + country[3];
-      return (int)result.Status;
+      return (int)processStatus.STATUS_ERROR;
     }
     List<Dictionary<string, string>> reference;
     lock (server.Reference) {
@@ -206,8 +203,7 @@ internal static class welleraPINVOKE {
 
     result.Records.Add(fields);
     result.AccuracyCode = string.Format("V{0}-{1}", level, score);
-    result.Status = best == null ? processStatus.STATUS_NOT_FOUND : processStatus.STATUS_OK;
-    return (int)result.Status;
+    return (int)(best == null ? processStatus.STATUS_NOT_FOUND : processStatus.STATUS_OK);
   }
 
   private static List<Dictionary<string, string>> Load(string file) {
