@@ -15,6 +15,7 @@ namespace Tests
                 "'F1', '12 Rue de la Paix', 'Paris', '75002', 'France'",
                 "'F2', '8 Rue de Rivolli', 'Paris', '75001', 'FRA'",
                 "'G1', 'Hauptstraße 5', 'Berlin', '10115', 'Germany'",
+                "'C1', '100 Queen Stret', 'Ottawa', 'K1P 1J9', 'CAN'",
                 "'X1', '1 Somewhere', 'Nowhere', '', 'Atlantis'")
             {
                 Licence = new Licence { IntAddr = true }
@@ -24,6 +25,7 @@ namespace Tests
             // Germany's minimum of 5 fails a premise match; the unknown country keeps its source values.
             Assert.Equal(new[]
             {
+                "C1|100 Queen Street|K1P 1J9 Ottawa|CAN|45.4215|V4-90|90|Address|GB_Good",
                 "F1|12 Rue de la Paix|75002 Paris|FRA|48.8686|V4-100|100|Address|GB_Good",
                 "F2|8 Rue de Rivoli|75001 Paris|FRA|48.8558|V4-90|90|Address|GB_Good",
                 "G1|Hauptstraße 5|Berlin|Germany|10115|V4-100|100|None|GB_Good",

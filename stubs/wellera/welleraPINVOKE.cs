@@ -19,6 +19,7 @@ internal static class welleraPINVOKE {
   private static readonly string[][] s_countries = {
     new[] { "GBR", "GB", "826", "United Kingdom", "UK", "UNITED KINGDOM", "GREAT BRITAIN" },
     new[] { "USA", "US", "840", "United States", "UNITED STATES", "UNITED STATES OF AMERICA" },
+    new[] { "CAN", "CA", "124", "Canada", "CANADA" },
     new[] { "FRA", "FR", "250", "France", "FRANCE" },
     new[] { "DEU", "DE", "276", "Germany", "GERMANY", "DEUTSCHLAND" },
   };
