@@ -56,8 +56,9 @@ namespace Tests
             string[] answers = Serve(new StringReader(
                 "Address1=1 High Street\tTown=Leeds\tPostcode=LS1 1AA\n" +
                 "Address1=22 Chrch Lane\tTown=York\tPostcode=YO1 7HH\n" +
-                "Address1=99 Nowhere Road\tTown=Atlantis\tPostcode=ZZ9 9ZZ\n")).Replace("\r", "").TrimEnd('\n').Split('\n');
-            Assert.Equal(3, answers.Length);
+                "Address1=99 Nowhere Road\tTown=Atlantis\tPostcode=ZZ9 9ZZ\n" +
+                "Address1=7 High St High Street\tTown=Leeds\tPostcode=LS1 1AA\n")).Replace("\r", "").TrimEnd('\n').Split('\n');
+            Assert.Equal(4, answers.Length);
             Assert.StartsWith("AddressingEngine=UK\tAddress1=1 High Street\t", answers[0]);
             Assert.Contains("\tTown=Leeds\tRegion=West Yorkshire\tPostcode=LS1 1AA\tDeliveryPointSuffix=1A\t", answers[0]);
             Assert.Contains("\tScore=110\t", answers[0]);
@@ -66,6 +67,8 @@ namespace Tests
             Assert.Contains("\tScore=90\t", answers[1]);
             Assert.Contains("\tScore=0\t", answers[2]);
             Assert.Contains("\tErrorCode=NOMAN         \tPassingLevel=None", answers[2]);
+            // The failed resubmission with the duplicated street split off leaves the first search's score.
+            Assert.Contains("\tScore=0\t", answers[3]);
         }
 
         [Fact]

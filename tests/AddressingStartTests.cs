@@ -67,7 +67,9 @@ namespace Tests
             try
             {
                 cfg = new Configuration(false, true);
-                cfg.Load(Run.Data("addressing/config.xml"), Configuration.LoadTypes.FilePath, new Statistics(), true);
+                // Another reader that shares the file only for reading does not stop the load.
+                using (new FileStream(Run.Data("addressing/config.xml"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                    cfg.Load(Run.Data("addressing/config.xml"), Configuration.LoadTypes.FilePath, new Statistics(), true);
             }
             finally { File.Delete(fatal); }
 

@@ -100,7 +100,7 @@ namespace addressing
                     case LoadTypes.FilePath:
                         // FileMode.Open throws if the file does not exist. The stream is closed
                         // once loading finishes or fails.
-                        using (FileStream fs = new FileStream(filePathOrSourceXmlString, FileMode.Open))
+                        using (FileStream fs = new FileStream(filePathOrSourceXmlString, FileMode.Open, FileAccess.Read))
                         {
                             var doc = ConfigurationFileReader.LoadDocument(fs);
                             LoadConfiguration(doc, stats, multipleAddressingEngines);
@@ -140,11 +140,13 @@ namespace addressing
                 }
                 
                 // If the key is missing, the user's temp path is used instead.
-                var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName);
-                if (key != null)
-                    return Path.Combine(key.GetValue("").ToString(), "temp");
-                else
-                    return Path.GetTempPath();
+                using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName))
+                {
+                    if (key != null)
+                        return Path.Combine(key.GetValue("").ToString(), "temp");
+                    else
+                        return Path.GetTempPath();
+                }
             }
 
             /// <summary>

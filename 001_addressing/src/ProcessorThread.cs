@@ -78,7 +78,7 @@ namespace addressing
 				throw new Exception("No addressing APIs have been enabled");
 			}
 
-			if (m_enabledUK && m_enabledUS && !m_enabledInt)
+			if ((m_disabledUK || m_disabledUS) && !m_enabledInt)
 			{
 				if ((config.CommonAPISettings.DefaultAPI == API.UK && !m_enabledUK)
 					|| (config.CommonAPISettings.DefaultAPI == API.US && !m_enabledUS))

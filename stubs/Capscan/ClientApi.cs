@@ -101,6 +101,15 @@ namespace Capscan
 			return data.Search(fields, whereNames, whereValues);
 		}
 
+		/// <summary>
+		/// Releases the connection's reference data; 1 when the handle was connected, 0 otherwise.
+		/// </summary>
+		public static int Disconnect(int connectHandle)
+		{
+			lock (s_lock)
+				return s_connections.Remove(connectHandle) ? 1 : 0;
+		}
+
 		private static ReferenceData Get(int connectHandle)
 		{
 			lock (s_lock)

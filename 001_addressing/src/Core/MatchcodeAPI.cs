@@ -568,6 +568,7 @@ namespace addressing.Core
 
         public void Finish(Database dbObject)
         {
+            ClientApi.Disconnect(ConnectHandle);
             ConnectHandle = 0;
         }
 
@@ -784,15 +785,21 @@ namespace addressing.Core
                 return false;
             }
 
-            // The previous result is restored when the retry fails, so later mapping sees the
-            // original search output.
+            // The previous result, with its score and element bitmaps, and the input lines are
+            // restored when the retry fails, so later mapping and strategies see the original search.
             string[] originalData = m_outData;
+            int originalScore = m_matchcodeScore, originalUnmatched = m_elemsUnmatchedBitmap, originalMatched = m_elemsMatchedBitmap;
             success = SubmitSearch(WhereList, SearchQuery);
 
             if (!success)
             {
                 m_outData = originalData;
+                m_matchcodeScore = originalScore;
+                m_elemsUnmatchedBitmap = originalUnmatched;
+                m_elemsMatchedBitmap = originalMatched;
                 SearchQuery[0] = original;
+                // Swapping the same two lines again puts them back.
+                SwapAddressLines();
             }
 
             return success;
@@ -865,12 +872,16 @@ namespace addressing.Core
             }
 
             string[] originalData = m_outData;
+            int originalScore = m_matchcodeScore, originalUnmatched = m_elemsUnmatchedBitmap, originalMatched = m_elemsMatchedBitmap;
 
             success = SubmitSearch(WhereList, SearchQuery);
 
             if (!success)
             {
                 m_outData = originalData;
+                m_matchcodeScore = originalScore;
+                m_elemsUnmatchedBitmap = originalUnmatched;
+                m_elemsMatchedBitmap = originalMatched;
                 SearchQuery[0] = original;
                 m_inputElements[firstLine] = saveInput;
             }
@@ -1055,8 +1066,8 @@ namespace addressing.Core
                             {
                                 m_elementsWithVanity[(int)FieldIndex.BuildingName] = "";
                                 // Clears the building bit (4) when the whole building name was the
-                                // organisation; this assumes the bit was set.
-                                m_elemsUnmatchedBitmap -= 4;
+                                // organisation.
+                                m_elemsUnmatchedBitmap &= ~4;
                             }
 
                             m_elementsWithVanity[(int)FieldIndex.Organisation] = original;
@@ -1409,7 +1420,7 @@ namespace addressing.Core
             if ((nameFieldData & 1) == 1)
                 titleFlag = 'V';
             else if ((nameFieldData & 2) == 2)
-                titleFlag = 'V';
+                titleFlag = 'C';
             else if ((m_outData[m_firstNamesField + (int)NamesFieldIndex.eGender] != " ") &&
                 (m_outData[m_firstNamesField + (int)NamesFieldIndex.eGender] != ""))
                 titleFlag = 'A';

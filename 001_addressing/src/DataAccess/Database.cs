@@ -198,7 +198,7 @@ namespace addressing.DataAccess
 				*Blank field - do nothing, we don't want to return the original and returning the corrected would be blank
 			 */
 
-			if ((noOtherFields || (first && !fullAddressField)) || noOtherFields == true)
+			if ((noOtherFields && !fullAddressField) || (first && !fullAddressField))
 			{
 				return address.GetInputElement(outputColumn.SourceMapping.ToLower());
 			}
