@@ -51,9 +51,10 @@ namespace Tests
             Assert.Equal("STATUS=0", Status);
 
             Clear();
-            Assert.Equal(1002 & 0xff, Import("sample.mdb", "/DUMPACCESS", "Missing"));
+            // The database opens, so a missing table is an error of its own, not 1002.
+            Assert.Equal(1003 & 0xff, Import("sample.mdb", "/DUMPACCESS", "Missing"));
             Assert.Equal("", Output);
-            Assert.Equal("STATUS=1002", Status);
+            Assert.Equal("ERROR=Error: No table named \"Missing\" found in the database", Status);
         }
 
         [Fact]

@@ -102,18 +102,27 @@ namespace talreZo
 					// So we copy the Excel file to a temporary file, open the copy, and delete it when finished.
 
 					string temporaryPathname = System.IO.Path.GetTempFileName();
-					// The copy overwrites the empty file GetTempFileName created. It is opened
-					// with IMEX=1 so every column comes back as text, while the original is opened
-					// with IMEX=0 to keep native types.
-					System.IO.File.Copy(pathname, temporaryPathname, true);
+					try
+					{
+						// The copy overwrites the empty file GetTempFileName created. It is opened
+						// with IMEX=1 so every column comes back as text, while the original is opened
+						// with IMEX=0 to keep native types.
+						System.IO.File.Copy(pathname, temporaryPathname, true);
 
-					// check that copy worked while original file is still open
-					System.IO.FileInfo origFileInfo = new System.IO.FileInfo(pathname);
-					System.IO.FileInfo copyFileInfo = new System.IO.FileInfo(temporaryPathname);
-					// Only the lengths are compared; equal lengths are taken as proof the copy
-					// finished.
-					if (origFileInfo.Length != copyFileInfo.Length)
-						throw new Exception("File not copied!");
+						// check that copy worked while original file is still open
+						System.IO.FileInfo origFileInfo = new System.IO.FileInfo(pathname);
+						System.IO.FileInfo copyFileInfo = new System.IO.FileInfo(temporaryPathname);
+						// Only the lengths are compared; equal lengths are taken as proof the copy
+						// finished.
+						if (origFileInfo.Length != copyFileInfo.Length)
+							throw new Exception("File not copied!");
+					}
+					catch (Exception)
+					{
+						// A failed copy leaves no temporary file behind.
+						System.IO.File.Delete(temporaryPathname);
+						throw;
+					}
 
 					// try the various OLEDB providers available in order of preference
 					string[] providers = {
@@ -343,6 +352,9 @@ namespace talreZo
 			{
 				using (StreamWriter outputFileStream = new StreamWriter(output, false, Encoding.Default))
 				{	
+					// Once a provider has opened the database, a failed dump is reported as an error
+					// instead of trying the next provider.
+					bool opened = false;
 					foreach(string provider in new[] {
 						"Provider=Microsoft.ACE.OLEDB.12.0; Data Source={0}",
 						"Provider=Microsoft.Jet.OLEDB.4.0; Data Source={0}"
@@ -354,11 +366,12 @@ namespace talreZo
 				            using (OleDbConnection connection = new OleDbConnection(connectionString))
 				            {
 				                connection.Open();
+				                opened = true;
 				                ret = DumpData(connection, table, outputFileStream, count, bOutputHeader);
 				                break;
 				            }
 				        }
-				        catch (Exception)
+				        catch (Exception) when (!opened)
 				        { }
 					}
 				}
