@@ -117,6 +117,33 @@ namespace Tests
             }
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(m_home, "auto_x.csv")));
             Assert.StartsWith("Upload Successful : ", File.ReadAllText(m_log));
+
+            // A log that cannot be written (a folder in its place) does not stop the run.
+            File.Delete(m_log);
+            Directory.CreateDirectory(m_log);
+            try
+            {
+                using (var p = Start("\"" + file + "\" ftp://127.0.0.1:" + m_port + " user secret true _y false bureau true"))
+                {
+                    Assert.True(p.WaitForExit(30000));
+                    Assert.Equal(0, p.ExitCode);
+                }
+            }
+            finally { Directory.Delete(m_log); }
+            Assert.True(File.Exists(Path.Combine(m_home, "auto_y.csv")));
+
+            // A failed rename (a folder under the new name) keeps the window open with the error and is logged as a failure.
+            Directory.CreateDirectory(Path.Combine(m_home, "auto_z.csv"));
+            using (var p = Start("\"" + file + "\" ftp://127.0.0.1:" + m_port + " user secret true _z false bureau true"))
+            {
+                for (int i = 0; i < 300 && !(File.Exists(m_log) && File.ReadAllText(m_log).StartsWith("Failed")) && !p.HasExited; i++)
+                    Thread.Sleep(100);
+                Assert.False(p.WaitForExit(1000));
+                Run.Xdotool("search --onlyvisible --name \"FTP Job Upload\" windowfocus key space");
+                Assert.True(p.WaitForExit(10000));
+                Assert.Equal(0, p.ExitCode);
+            }
+            Assert.StartsWith("Failed to upload : ", File.ReadAllText(m_log));
         }
 
         [Fact]

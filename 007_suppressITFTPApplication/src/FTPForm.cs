@@ -94,6 +94,7 @@ namespace suppressITFTPApplication
                 // An empty file is reported through the catch below, like any other upload error.
                 if (fileSize == 0)
                 {
+                    fileStream.Close();
                     throw new Exception("The file being uploaded is empty");
                 }
                 fileStream.Read(fileContents, 0, fileContents.Length);
@@ -136,12 +137,6 @@ namespace suppressITFTPApplication
                                 // rename.
                                 ftpForm.Invoke(new CompletedDelegate(FTPUploadComplete)); //Upload Complete
                             }
-                            else
-                            {
-                                // With auto-close the form shuts without showing the completion
-                                // message. The progress bar is not set to full.
-                                ftpForm.Invoke(new AutoCloseDelegate(AutoClose)); //Upload Complete
-                            }
                             
                             break;
                         }
@@ -170,8 +165,16 @@ namespace suppressITFTPApplication
                     FtpWebRequest ftpRequest = ConnectToFTPServer(filename, ftpForm); //Connect to FTP server
                     ftpRequest.Method = "RENAME";
                     ftpRequest.RenameTo = RenameFile(filename, renameExtension);
-                    ftpRequest.GetResponse();
+                    ftpRequest.GetResponse().Close();
                     DisconnectFromFTPServer(ftpRequest, ftpForm);
+                }
+
+                if (this.m_bAutoClose)
+                {
+                    // With auto-close the form shuts without showing the completion message, once
+                    // the request stream is closed and any rename done, so a failure of either is
+                    // still shown. The progress bar is not set to full.
+                    ftpForm.Invoke(new AutoCloseDelegate(AutoClose)); //Upload Complete
                 }
             }
             catch (Exception e)
@@ -183,6 +186,9 @@ namespace suppressITFTPApplication
                     // a user abort from being shown and logged as a failure.
                     return;
                 }
+                // A failed upload releases its request stream and connection.
+                if (m_uploadRequest != null)
+                    m_uploadRequest.Abort();
                 ftpForm.Invoke(new ExceptionDelegate(FTPUploadException), e.Message);
             }
 
@@ -331,7 +337,10 @@ namespace suppressITFTPApplication
             }
             catch (Exception ex)
             {
-                this.FTPUploadException(ex.Message);
+                // A failure log that cannot be written is not reported again, as reporting it
+                // would write the failure log once more.
+                if (bSuccessState)
+                    this.FTPUploadException(ex.Message);
             }
         }
 
@@ -408,7 +417,9 @@ namespace suppressITFTPApplication
                 {
                     //Cancel connection
                     m_aborted = true;
-                    m_uploadRequest.Abort();
+                    // The worker may not have created its request yet; aborting the thread stops it.
+                    if (m_uploadRequest != null)
+                        m_uploadRequest.Abort();
 
                     //Abort Thread
                     m_uploadThread.Abort();
@@ -439,7 +450,7 @@ namespace suppressITFTPApplication
         {
             FtpWebRequest ftpRequest = ConnectToFTPServer(filename,this); //Connect to FTP server
             ftpRequest.Method = WebRequestMethods.Ftp.DeleteFile;
-            ftpRequest.GetResponse();
+            ftpRequest.GetResponse().Close();
             DisconnectFromFTPServer(ftpRequest,this);
         }
 
