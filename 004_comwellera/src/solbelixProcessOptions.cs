@@ -43,9 +43,8 @@ public class solbelixProcessOptions : IDisposable {
   }
 
   public virtual string get(string option) {
-    // The result skips the UTF-8 conversion that set() applies, so non-ASCII values may come back
-    // in a different form from the one written.
-    string ret = welleraPINVOKE.solbelixProcessOptions_get(swigCPtr, option);
+    // The result reverses the UTF-8 conversion that set() applies, so a value comes back as written.
+    string ret = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.GetEncoding(1252).GetBytes(welleraPINVOKE.solbelixProcessOptions_get(swigCPtr, option)));
     return ret;
   }
 
