@@ -72,10 +72,12 @@ namespace Prototypes
         {
             // Web download of file
             var webRequest = (HttpWebRequest)WebRequest.Create(m_location);
-            // The request uses the default GET method and the response is never closed.
-            var response = (HttpWebResponse)webRequest.GetResponse();
-            // Only the header value is read; the response body is not downloaded here.
-            return response.ContentLength;
+            // The request uses the default GET method; the response is closed once its length is read.
+            using (var response = (HttpWebResponse)webRequest.GetResponse())
+            {
+                // Only the header value is read; the response body is not downloaded here.
+                return response.ContentLength;
+            }
         }
     }
 }
