@@ -132,7 +132,8 @@ namespace Tests
             finally { Directory.Delete(m_log); }
             Assert.True(File.Exists(Path.Combine(m_home, "auto_y.csv")));
 
-            // A failed rename (a folder under the new name) keeps the window open with the error and is logged as a failure.
+            // A failed rename (a folder under the new name) keeps the window open with the error
+            // and is logged as a failure.
             Directory.CreateDirectory(Path.Combine(m_home, "auto_z.csv"));
             using (var p = Start("\"" + file + "\" ftp://127.0.0.1:" + m_port + " user secret true _z false bureau true"))
             {

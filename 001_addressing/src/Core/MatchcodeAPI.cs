@@ -786,7 +786,8 @@ namespace addressing.Core
             }
 
             // The previous result, with its score and element bitmaps, and the input lines are
-            // restored when the retry fails, so later mapping and strategies see the original search.
+            // restored when the retry fails, so later mapping and strategies see the original
+            // search.
             string[] originalData = m_outData;
             int originalScore = m_matchcodeScore, originalUnmatched = m_elemsUnmatchedBitmap, originalMatched = m_elemsMatchedBitmap;
             success = SubmitSearch(WhereList, SearchQuery);
