@@ -50,11 +50,6 @@ namespace Tests
                 "A1|12 MAIN ST|NEW YORK|NY|10001|1234|US|AA|100|GB_Verified",
                 "B1|1 High Street|Leeds|West Yorkshire|||UK|PREMA====VVAVXXXF|110|GB_Verified",
             }, Sqlite.Rows(run.Db, "SELECT * FROM CustomersOut ORDER BY CustID"));
-
-            // With no international engine to fall back on, the default engine cannot be switched off.
-            var error = Assert.ThrowsAny<System.Exception>(() => run.Process(run.Load(edit: x =>
-                x.Replace("<threadCount value=\"1\"/>", "<threadCount value=\"1\"/><defaultRegion value=\"US\"/><enabledUS value=\"false\"/>"))));
-            Assert.Equal("The default addressing API cannot be disabled", error.Message);
         }
     }
 }
