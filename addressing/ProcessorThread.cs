@@ -349,15 +349,15 @@ namespace addressing
 			bool apiLimitHit = false;
 			foreach (API api in m_apiDictionary.Keys)
 			{
-				// 200 errors from any one API or from the database sets the max error flag.
-				if (m_apiDictionary[api].ExceptionMessages.Count >= 200)
+				// MAX_ERRORS_PER_OBJECT errors from any one API or from the database sets the max error flag.
+				if (m_apiDictionary[api].ExceptionMessages.Count >= Processor.MAX_ERRORS_PER_OBJECT)
 				{
 					apiLimitHit = true;
 				}
 			}
 
 			m_maxErrorLimitHit =
-				(apiLimitHit || m_dbObj.ExceptionMessages.Count >= 200);
+				(apiLimitHit || m_dbObj.ExceptionMessages.Count >= Processor.MAX_ERRORS_PER_OBJECT);
 		}
 
 		private int GetProcessedCount()

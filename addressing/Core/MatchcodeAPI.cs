@@ -723,13 +723,14 @@ namespace addressing.Core
                 address.Fail(m_addressScorer, ex.Message);
                 if (dbObject != null)
                     dbObject.SendData(address, m_api);
-                // The message list is capped at about 200 entries to bound memory on large runs.
-                if (m_exceptionMessages.Count <= 200)
+                // The message list is capped at about MAX_ERRORS_PER_OBJECT entries to bound memory
+                // on large runs.
+                if (m_exceptionMessages.Count <= Processor.MAX_ERRORS_PER_OBJECT)
                     m_exceptionMessages.Add(string.Format("Error processing record '{0}' - {1}", address.UniqueRef, ex.Message));
             }
             catch (Exception ex2)
             {
-                if (m_exceptionMessages.Count <= 200)
+                if (m_exceptionMessages.Count <= Processor.MAX_ERRORS_PER_OBJECT)
                     m_exceptionMessages.Add(string.Format("Fatal Error processing record '{0}' - {1}", address.UniqueRef, ex2.Message));
             }
         }

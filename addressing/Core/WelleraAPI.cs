@@ -191,12 +191,12 @@ namespace addressing.Core
 				address.Fail(m_addressScorer, ex.Message);
 				if (dbObject != null)
 					dbObject.SendData(address, API.International);
-				if (m_exceptionMessages.Count <= 200)
+				if (m_exceptionMessages.Count <= Processor.MAX_ERRORS_PER_OBJECT)
 					m_exceptionMessages.Add(string.Format("Error processing record '{0}' - {1}", address.UniqueRef, ex.Message));
 			}
 			catch (Exception ex2)
 			{
-				if (m_exceptionMessages.Count <= 200)
+				if (m_exceptionMessages.Count <= Processor.MAX_ERRORS_PER_OBJECT)
 					m_exceptionMessages.Add(string.Format("Fatal Error processing record '{0}' - {1}", address.UniqueRef, ex2.Message));
 			}
 		}
