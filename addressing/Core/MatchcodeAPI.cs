@@ -264,14 +264,14 @@ namespace addressing.Core
                 matchcodeRegKey = @"SOFTWARE\addressIT UK";
             }
 
-            RegistryKey rkal = Registry.LocalMachine.OpenSubKey(matchcodeRegKey);
+            RegistryKey addressITKey = Registry.LocalMachine.OpenSubKey(matchcodeRegKey);
 
-            if (rkal == null)
+            if (addressITKey == null)
             {
                 throw new System.Exception("UK Addressing data path not found in registry");
             }
 
-            string addressITPath = rkal.GetValue("").ToString();
+            string addressITPath = addressITKey.GetValue("").ToString();
 
             string mcconfigPath = Path.Combine(addressITPath, "mcconfig.ini");
             int BUFFER_SIZE = 1024;
@@ -295,7 +295,7 @@ namespace addressing.Core
 
             if (ConnectHandle == 0)
             {
-                throw new System.Exception($@"UK Addressing data failed to startup. Refer to {Path.Combine(rkal.GetValue("").ToString(), @"log\matchcode.log")}");
+                throw new System.Exception($@"UK Addressing data failed to startup. Refer to {Path.Combine(addressITKey.GetValue("").ToString(), @"log\matchcode.log")}");
             }
 
             string[] poolStatus = ClientApi.PoolInfo(ConnectHandle, m_config.GBSettings.ReferenceDatabase, 0);
@@ -375,8 +375,8 @@ namespace addressing.Core
 
             if (!m_config.GBSettings.CapitalisePostTown)
             {
-                m_requiredFields[8] = "POSTTOWN(CA=2)";
-                m_requiredFields[13] = "addr(co=n,ca=1,lc=11,ld=t,fo=y,org=fo:1,sub=fo:2,bld=fo:3,bno=fo:4,dst=fo:5,str=fo:6,dlo=fo:7,loc=fo:8,twn=fo:9;ca:2,cnt=fo:10;fc,pcd=fo:11)";
+                m_requiredFields[(int)FieldIndex.PostTown] = "POSTTOWN(CA=2)";
+                m_requiredFields[(int)FieldIndex.ElementsWithVanity] = "addr(co=n,ca=1,lc=11,ld=t,fo=y,org=fo:1,sub=fo:2,bld=fo:3,bno=fo:4,dst=fo:5,str=fo:6,dlo=fo:7,loc=fo:8,twn=fo:9;ca:2,cnt=fo:10;fc,pcd=fo:11)";
             }
 
             if (m_namesAvailable)
@@ -451,13 +451,13 @@ namespace addressing.Core
 
             if (maxAddress > 0)
             {
-                // Slot 12 is replaced so the line count matches the highest Address output column
-                // mapped.
-                m_requiredFields[12] = String.Format("ADDR(LC={0},LD=T,EL=Y,ORG=EL:0,TWN=EL:0,CNT=EL:0,PCD=EL:0)", maxAddress);
+                // The Address slot is replaced so the line count matches the highest Address output
+                // column mapped.
+                m_requiredFields[(int)FieldIndex.Address] = String.Format("ADDR(LC={0},LD=T,EL=Y,ORG=EL:0,TWN=EL:0,CNT=EL:0,PCD=EL:0)", maxAddress);
             }
         }
 
-        public bool ProcessAddress(Address address, string UNUSEDcountry, Database dbObject, bool isFatalRecord, bool UNUSEDgeocodeOnly)
+        public bool ProcessAddress(Address address, string country, Database dbObject, bool isFatalRecord, bool geocodeOnly)
         {
             try
             {
@@ -1034,22 +1034,21 @@ namespace addressing.Core
 
         private void GetCompany(Address address)
         {
-            string original = m_inputElements[0];
-            string thorofare = m_inputElements[1];
-            string original2;
+            string original = m_inputElements[(int)InputIndex.Organisation];
+            string matchedOrganisation;
 
             if (m_config.GBSettings.KeepNonPAFData)
             {
-                original2 = address.OutputElements[AddressField.Organization] = m_elementsWithVanity[(int)FieldIndex.Organisation];
+                matchedOrganisation = address.OutputElements[AddressField.Organization] = m_elementsWithVanity[(int)FieldIndex.Organisation];
             }
             else
             {
-                original2 = address.OutputElements[AddressField.Organization] = m_outData[(int)FieldIndex.Organisation];
+                matchedOrganisation = address.OutputElements[AddressField.Organization] = m_outData[(int)FieldIndex.Organisation];
             }
 
             if (String.IsNullOrEmpty(original))
             {
-                address.OutputElements[AddressField.Organization] = original2;
+                address.OutputElements[AddressField.Organization] = matchedOrganisation;
             }
             else
             {
@@ -1086,8 +1085,8 @@ namespace addressing.Core
                 }
                 else
                 {
-                    if (!String.IsNullOrEmpty(original2))
-                        address.OutputElements[AddressField.Organization] = original2;
+                    if (!String.IsNullOrEmpty(matchedOrganisation))
+                        address.OutputElements[AddressField.Organization] = matchedOrganisation;
                     else
                         address.OutputElements[AddressField.Organization] = original;
                 }
@@ -1286,8 +1285,8 @@ namespace addressing.Core
             {
                 // A premise match without an address key where only the organisation was missing
                 // or unmatched is upgraded to good.
-                if ((m_outData[(int)FieldIndex.FieldStatus][0] == (char)FieldStatus.notProvided && m_elemsUnmatchedBitmap == 4)
-                    || (m_outData[(int)FieldIndex.FieldStatus][0] == (char)FieldStatus.notFound && m_elemsUnmatchedBitmap == 1))
+                if ((m_outData[(int)FieldIndex.FieldStatus][(int)FieldPos.organisation] == (char)FieldStatus.notProvided && m_elemsUnmatchedBitmap == 4)
+                    || (m_outData[(int)FieldIndex.FieldStatus][(int)FieldPos.organisation] == (char)FieldStatus.notFound && m_elemsUnmatchedBitmap == 1))
                 {
                     address.UpgradeScoreToGood = true;
                 }
