@@ -116,11 +116,11 @@ namespace HostedServiceOptions
             // production plus 0.20 mailing with 1500 hits gives 600.
             double saving = (prodCost + mailingCost) * forecastHits;
 
-            string nationality = ((cmbxNationality.Text == "UK") ? "£" : "$");
+            string currencySymbol = ((cmbxNationality.Text == "UK") ? "£" : "$");
             
             // Math.Round(...).ToString() drops trailing zeros, so 600 shows as "£600" and 12.5 as
             // "£12.5". Only "UK" gets the pound sign; US, Worldwide and any other text get "$".
-            lblSaving.Text = nationality + Math.Round(saving, 2).ToString();
+            lblSaving.Text = currencySymbol + Math.Round(saving, 2).ToString();
         }
 
         /// <summary>

@@ -594,15 +594,15 @@ namespace addressing
 
                     // These are level names passed to the scorer as text, not numbers. The
                     // defaults are "Good" for address and "Partial" for postcode.
-                    string addyThreshold = ConfigurationFileReader.GetOptionalStringAttributeValue(apiSettingsNode, "scoringLevels", "address", "Good");
-                    string pcodeThreshold = ConfigurationFileReader.GetOptionalStringAttributeValue(apiSettingsNode, "scoringLevels", "postcode", "Partial");
+                    string addressLevel = ConfigurationFileReader.GetOptionalStringAttributeValue(apiSettingsNode, "scoringLevels", "address", "Good");
+                    string postcodeLevel = ConfigurationFileReader.GetOptionalStringAttributeValue(apiSettingsNode, "scoringLevels", "postcode", "Partial");
                     /* configured in the api config block as:
                     <scoringLevels>
                       <value address="Above Average" postcode="Partial"/>
                     </scoringLevels>
                     */
 
-                    m_gbSettings.ScoreValidator = new MatchcodeScorer(stats, addressThreshold, postcodeThreshold, m_gbSettings.ProcessType, nameThreshold, addyThreshold, pcodeThreshold);
+                    m_gbSettings.ScoreValidator = new MatchcodeScorer(stats, addressThreshold, postcodeThreshold, m_gbSettings.ProcessType, nameThreshold, addressLevel, postcodeLevel);
 
                 }
                 catch (Exception ex)
