@@ -141,8 +141,8 @@ namespace addressing
                         }
 
                         // Wait for a thread to process the next address.
-                        int threadIndex1 = WaitHandle.WaitAny(m_threadHandles);
-                        m_processorThreads[threadIndex1].ProcessAddress(address);
+                        int freeThreadIndex = WaitHandle.WaitAny(m_threadHandles);
+                        m_processorThreads[freeThreadIndex].ProcessAddress(address);
                         m_processedCount++;
 
 						// Write status to the debug window and progress displays.
@@ -154,7 +154,7 @@ namespace addressing
 							int elapsed = (Environment.TickCount - tickCount) / 1000;
 							if (elapsed != 0)
 							{
-								int rate = (int)Math.Round((double)m_processedCount / (double)elapsed);
+								int rate = (int)Math.Round((double)m_processedCount / elapsed);
 								DebugLog.WriteLine("Processed {0} Addresses @ {1}s ({2}/sec)", m_processedCount, elapsed, rate);
 							}
 							else
@@ -225,7 +225,7 @@ namespace addressing
 				int timeTaken = (Environment.TickCount - tickCount) / 1000;
 				if (timeTaken != 0)
 				{
-					int rate = (int)Math.Round((double)m_processedCount / (double)timeTaken);
+					int rate = (int)Math.Round((double)m_processedCount / timeTaken);
 					DebugLog.WriteLine("Process Time : {0}s ({1}/sec)", timeTaken, rate);
 				}
 				else
