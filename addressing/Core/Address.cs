@@ -83,7 +83,7 @@ namespace addressing.Core
 			return "";
 		}
 
-		public bool ConatinsInputElement(string name)
+		public bool ContainsInputElement(string name)
 		{
 			return m_inputElements.ContainsKey(name.ToLower());
 		}

@@ -277,11 +277,11 @@ namespace addressing.Core
             int BUFFER_SIZE = 1024;
             StringBuilder sbLicPath = new StringBuilder(BUFFER_SIZE);
             GetPrivateProfileString("Link", "LicPath", "", sbLicPath, BUFFER_SIZE, mcconfigPath);
-            string localTestDataDir = sbLicPath.ToString();
+            string licPath = sbLicPath.ToString();
             // The working directory is changed for the whole process when a licence path is set.
-            if (localTestDataDir != "") //if licpath is found then set current directory to LicPath
+            if (licPath != "") //if licpath is found then set current directory to LicPath
             {
-                Directory.SetCurrentDirectory(localTestDataDir);
+                Directory.SetCurrentDirectory(licPath);
             }
 
             int returnCode = ClientApi.Startup(mcconfigPath, 1);
@@ -420,30 +420,30 @@ namespace addressing.Core
 
                 foreach (string mappedField in col.CorrectedMappings)
                 {
-                    int address = 0;
+                    int addressLine = 0;
 
                     switch (FieldDictionary.MapAddressField(mappedField))
                     {
 
-                        case AddressField.Address1: address = 1; break;
-                        case AddressField.Address2: address = 2; break;
-                        case AddressField.Address3: address = 3; break;
-                        case AddressField.Address4: address = 4; break;
-                        case AddressField.Address5: address = 5; break;
-                        case AddressField.Address6: address = 6; break;
-                        case AddressField.Address7: address = 7; break;
-                        case AddressField.Address8: address = 8; break;
-                        case AddressField.Address9: address = 9; break;
-                        case AddressField.Address10: address = 10; break;
-                        case AddressField.Address11: address = 11; break;
-                        case AddressField.Address12: address = 12; break;
+                        case AddressField.Address1: addressLine = 1; break;
+                        case AddressField.Address2: addressLine = 2; break;
+                        case AddressField.Address3: addressLine = 3; break;
+                        case AddressField.Address4: addressLine = 4; break;
+                        case AddressField.Address5: addressLine = 5; break;
+                        case AddressField.Address6: addressLine = 6; break;
+                        case AddressField.Address7: addressLine = 7; break;
+                        case AddressField.Address8: addressLine = 8; break;
+                        case AddressField.Address9: addressLine = 9; break;
+                        case AddressField.Address10: addressLine = 10; break;
+                        case AddressField.Address11: addressLine = 11; break;
+                        case AddressField.Address12: addressLine = 12; break;
                         case AddressField.Unknown: // Unknown field type therefore request it from the matchcode API
                             updatedFields.Add(mappedField);
                             continue;
                     }
 
-                    if (address > maxAddress)
-                        maxAddress = address;
+                    if (addressLine > maxAddress)
+                        maxAddress = addressLine;
                 }
             }
 
@@ -584,8 +584,7 @@ namespace addressing.Core
 
             // The count includes commas inside the element, so "1 High St, Flat 2" counts as two
             // segments.
-            string[] ss = s.Split(new char[] { ',' });
-            return ss.Length;
+            return s.Split(new char[] { ',' }).Length;
         }
 
         public string ConstructAddressLines()
@@ -893,9 +892,9 @@ namespace addressing.Core
 
         private bool FieldChanged(int fieldPos)
         {
-            if (m_outData[(int)FieldIndex.FieldStatus][(int)fieldPos] == (char)FieldStatus.majorChange ||
-                 m_outData[(int)FieldIndex.FieldStatus][(int)fieldPos] == (char)FieldStatus.notFound ||
-                 m_outData[(int)FieldIndex.FieldStatus][(int)fieldPos] == (char)FieldStatus.notProvided)
+            if (m_outData[(int)FieldIndex.FieldStatus][fieldPos] == (char)FieldStatus.majorChange ||
+                 m_outData[(int)FieldIndex.FieldStatus][fieldPos] == (char)FieldStatus.notFound ||
+                 m_outData[(int)FieldIndex.FieldStatus][fieldPos] == (char)FieldStatus.notProvided)
                  return true;
 
             return false;
@@ -1097,9 +1096,7 @@ namespace addressing.Core
 
         private bool MajorChange()
         {
-            string pattStatus = m_outData[(int)FieldIndex.FieldStatus];
-
-            foreach (char status in pattStatus)
+            foreach (char status in m_outData[(int)FieldIndex.FieldStatus])
             {
                 if (status == (char)FieldStatus.majorChange)
                 {
@@ -1757,13 +1754,13 @@ namespace addressing.Core
 
         private void GenerateErrorCode(Address address)
         {
-            string matchLevelScore = ReadOutputField(address, AddressField.MatchLevel, "    ");
-            string postcodeChange = ReadOutputField(address, AddressField.PostcodeUpdate, " ");
+            string matchLevel = ReadOutputField(address, AddressField.MatchLevel, "    ");
+            string postcodeUpdate = ReadOutputField(address, AddressField.PostcodeUpdate, " ");
 
             string premiseChange = ReadOutputField(address, AddressField.PremiseFlag, " ");
             string streetChange = ReadOutputField(address, AddressField.StreetFlag, " ");
             string localityChange = ReadOutputField(address, AddressField.LocalityFlag, " ");
-            string postcodeChange2 = ReadOutputField(address, AddressField.PostcodeFlag, " ");
+            string postcodeChange = ReadOutputField(address, AddressField.PostcodeFlag, " ");
 
             string premiseCorrection = ReadOutputField(address, AddressField.LeadingFlag, " ");
             string streetCorrection = ReadOutputField(address, AddressField.NonLeadingFlag, " ");
@@ -1774,7 +1771,7 @@ namespace addressing.Core
             // The code is match level, first letter of the passing level, postcode update, four
             // change flags, three correction flags and the extent flag, concatenated in this
             // order.
-            address.OutputElements[AddressField.ErrorCode] = $"{matchLevelScore}{address.ScoreInfo.PassingLevel.ToString()[0]}{postcodeChange}{premiseChange}{streetChange}{localityChange}{postcodeChange2}{premiseCorrection}{streetCorrection}{localityCorrection}{newMailingStatus}";
+            address.OutputElements[AddressField.ErrorCode] = $"{matchLevel}{address.ScoreInfo.PassingLevel.ToString()[0]}{postcodeUpdate}{premiseChange}{streetChange}{localityChange}{postcodeChange}{premiseCorrection}{streetCorrection}{localityCorrection}{newMailingStatus}";
             address.ScoreInfo.ErrorCode = address.OutputElements[AddressField.ErrorCode];
             address.ScoreInfo.VerifiedLevel = GetVerifiedLevel(address);
         }
@@ -1788,7 +1785,7 @@ namespace addressing.Core
             // postcode or outcode anywhere, later ones must have it at the end.
             foreach (string fieldName in addressFields)
             {
-                if (address.ConatinsInputElement(fieldName))
+                if (address.ContainsInputElement(fieldName))
                 {
                     string value = address.GetInputElement(fieldName);
 
