@@ -204,10 +204,10 @@ namespace addressing
 
                 // fatalrecord.txt is looked for next to the running executable, not in the temp
                 // folder. It is optional, and the debug list stays empty without it.
-                var temp = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
-                if (File.Exists(Path.Combine(temp, "fatalrecord.txt")))
+                var currentFolder = GetCurrentFolder();
+                if (File.Exists(Path.Combine(currentFolder, "fatalrecord.txt")))
                 {
-                    using (StreamReader file = new StreamReader(Path.Combine(temp, "fatalrecord.txt")))
+                    using (StreamReader file = new StreamReader(Path.Combine(currentFolder, "fatalrecord.txt")))
                     {
                         // The file holds a comma-separated id list. All spaces are removed first,
                         // so "12, 34 ,5" gives "12", "34" and "5". An empty file adds one empty
@@ -440,10 +440,10 @@ namespace addressing
                                 {
                                     outputColumn.CorrectedMappings.Add(mapping.Trim());
 
-                                    var fieldDict = FieldDictionary.MapAddressField(mapping.Trim());
+                                    var addressField = FieldDictionary.MapAddressField(mapping.Trim());
                                     // Mapping any column to the organisation field marks company
                                     // as present in the output.
-                                    if(fieldDict == FieldDictionary.AddressField.Organization)
+                                    if(addressField == FieldDictionary.AddressField.Organization)
                                     {
                                         m_databaseSettings.OutputSettings.CompanyDefinedInOutput = true;
                                     }
@@ -548,9 +548,9 @@ namespace addressing
                 try
                 {
                     // overwrites previous value if present
-                    System.Xml.XmlNode tmp = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledUK");
-                    if (tmp != null)
-                        m_gbSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(tmp, "value");
+                    System.Xml.XmlNode enabledNode = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledUK");
+                    if (enabledNode != null)
+                        m_gbSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(enabledNode, "value");
 
                     var processType = ConfigurationFileReader.GetOptionalStringAttributeValue(apiSettingsNode, "processType", "value", "AddressCorrection");
                     // Enum.Parse here is case-sensitive, so the text must match a ProcessTypes
@@ -616,9 +616,9 @@ namespace addressing
                 try
                 {
                     // overwrites previous value if present
-                    System.Xml.XmlNode tmp = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledUS");
-                    if (tmp != null)
-                        m_datatechSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(tmp, "value");
+                    System.Xml.XmlNode enabledNode = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledUS");
+                    if (enabledNode != null)
+                        m_datatechSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(enabledNode, "value");
 
                     System.Xml.XmlNode optionsNode = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "processing");
                     // Enum.Parse here is case-sensitive. When the processing element is absent,
@@ -671,13 +671,13 @@ namespace addressing
                                     bool isEnabled = ConfigurationFileReader.GetOptionalBooleanAttributeValue(column, "enabled", false);
                                     m_datatechSettings.TigerData.TigerDataColumns[enumValue].Enabled = isEnabled;
 
-                                    string tmpStr = ConfigurationFileReader.GetOptionalStringAttributeValue(column, "maxColumnWidth", "0");
-                                    int tmpInt;
+                                    string maxColumnWidth = ConfigurationFileReader.GetOptionalStringAttributeValue(column, "maxColumnWidth", "0");
+                                    int width;
                                     // Widths that are non-numeric, zero or negative are ignored
                                     // and keep the existing default. The fallback "0" therefore
                                     // means "leave unchanged".
-                                    if (int.TryParse(tmpStr, out tmpInt) && tmpInt > 0)
-                                        m_datatechSettings.TigerData.TigerDataColumns[enumValue].ColumnWidth = tmpInt;
+                                    if (int.TryParse(maxColumnWidth, out width) && width > 0)
+                                        m_datatechSettings.TigerData.TigerDataColumns[enumValue].ColumnWidth = width;
                                 }
                                 catch
                                 {
@@ -698,10 +698,10 @@ namespace addressing
                 try
                 {
                     // overwrites previous value if present
-                    System.Xml.XmlNode tmp = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledInt");
-                    if (tmp != null)
+                    System.Xml.XmlNode enabledNode = ConfigurationFileReader.SelectOptionalNode(apiSettingsNode, "enabledInt");
+                    if (enabledNode != null)
                     {
-                        m_welleraSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(tmp, "value");
+                        m_welleraSettings.Enabled = ConfigurationFileReader.GetBooleanAttributeValue(enabledNode, "value");
                         // forUK and forUS are read only when enabledInt exists, and each defaults
                         // to false.
                         m_welleraSettings.EnabledForUK = ConfigurationFileReader.GetOptionalBooleanAttributeValue(apiSettingsNode, "enabledInt", "forUK", false);
