@@ -209,13 +209,13 @@ namespace addressing
 			// telephone properties stay null.
 			if (customerInfo != null)
 			{
-				XmlElement mailer = customerInfo["listProcessor"];
-				if (mailer != null)
+				XmlElement listProcessor = customerInfo["listProcessor"];
+				if (listProcessor != null)
 				{
-					m_listProcessorName = mailer["name"].InnerText;
-					m_listProcessorStreet = mailer["street"].InnerText;
-					m_listProcessorLastLine = mailer["lastLine"].InnerText;
-					m_listProcessorTelephone = mailer["telephone"].InnerText;
+					m_listProcessorName = listProcessor["name"].InnerText;
+					m_listProcessorStreet = listProcessor["street"].InnerText;
+					m_listProcessorLastLine = listProcessor["lastLine"].InnerText;
+					m_listProcessorTelephone = listProcessor["telephone"].InnerText;
 				}
 
 				XmlElement mailerInfo = customerInfo["mailer"];

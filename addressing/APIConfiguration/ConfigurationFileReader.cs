@@ -42,10 +42,10 @@ namespace addressing.APIConfiguration
 		{
 			// The whole text is read in memory; a null xml string makes the StringReader
 			// constructor throw before any parsing.
-			StringReader MyReader = new System.IO.StringReader(xml);
+			StringReader stringReader = new System.IO.StringReader(xml);
 			XmlReaderSettings readerSettings = new XmlReaderSettings();
 			readerSettings.IgnoreComments = true;
-			XmlReader reader = XmlReader.Create(MyReader, readerSettings);
+			XmlReader reader = XmlReader.Create(stringReader, readerSettings);
 			XmlDocument document = new XmlDocument();
 			document.Load(reader);
 			reader.Close();
