@@ -444,13 +444,13 @@ namespace talreZo
 				{
 					if (i >= 1)
 						headerRow.Append("\t");
-					headerRow = headerRow.Append(reader.GetName(i).ToString());
+					headerRow.Append(reader.GetName(i));
 				}
 				output.WriteLine(headerRow);
 			}
 			catch (Exception)
 			{
-				throw new Exception(string.Format("Datareader object not initialised when calling WriteColumnHeader method."));			
+				throw new Exception("Datareader object not initialised when calling WriteColumnHeader method.");			
 			}
 		}
 		
