@@ -506,7 +506,6 @@ namespace HostedServiceOptions
                 if (!Directory.Exists(Path.GetDirectoryName(XMLConfigFilePath)))
                     Directory.CreateDirectory(Path.GetDirectoryName(XMLConfigFilePath));
 
-                StringWriter stringWriter = new StringWriter();
                 XmlWriterSettings _XmlWriterSetting = new XmlWriterSettings();
                 _XmlWriterSetting.Indent = true;
                 _XmlWriterSetting.IndentChars = "\t";
@@ -518,13 +517,13 @@ namespace HostedServiceOptions
                     xmlWriter.WriteStartElement("Info");
 
                     xmlWriter.WriteStartElement("Contact");
-                    xmlWriter.WriteElementString("Name", tbName.Text.ToString());
-                    xmlWriter.WriteElementString("Company", tbCompany.Text.ToString());
-                    xmlWriter.WriteElementString("Email", tbEmail.Text.ToString());
-                    xmlWriter.WriteElementString("Telephone", tbTelephone.Text.ToString());
+                    xmlWriter.WriteElementString("Name", tbName.Text);
+                    xmlWriter.WriteElementString("Company", tbCompany.Text);
+                    xmlWriter.WriteElementString("Email", tbEmail.Text);
+                    xmlWriter.WriteElementString("Telephone", tbTelephone.Text);
                     xmlWriter.WriteElementString("CustID", tbCustID.Text);
                     xmlWriter.WriteElementString("Region", cmbxRegion.Text);
-                    xmlWriter.WriteElementString("Comments", tbComments.Text.ToString());
+                    xmlWriter.WriteElementString("Comments", tbComments.Text);
                     xmlWriter.WriteEndElement(); //Contact
 
                     xmlWriter.WriteStartElement("Data");
@@ -787,7 +786,6 @@ namespace HostedServiceOptions
                 if (File.Exists(forecast_settings_path))
                     File.Delete(forecast_settings_path);
 
-                StringWriter stringWriter = new StringWriter();
                 XmlWriterSettings _XmlWriterSetting = new XmlWriterSettings();
                 _XmlWriterSetting.Indent = true;
                 _XmlWriterSetting.IndentChars = "\t";
@@ -798,8 +796,8 @@ namespace HostedServiceOptions
                     xmlWriter.WriteStartElement("Info");
 
                     xmlWriter.WriteStartElement("costs");
-                    xmlWriter.WriteElementString("productioncost", mtbProductionCost.Text.ToString());
-                    xmlWriter.WriteElementString("mailingcost", mtbMailingCost.Text.ToString());
+                    xmlWriter.WriteElementString("productioncost", mtbProductionCost.Text);
+                    xmlWriter.WriteElementString("mailingcost", mtbMailingCost.Text);
                     xmlWriter.WriteEndElement(); //costs
 
                     xmlWriter.WriteEndElement(); //Info
@@ -934,17 +932,13 @@ namespace HostedServiceOptions
         /// </summary>
         protected bool ServiceSelected()
         {
-            TabControl.TabPageCollection TPC = tabControl.TabPages;
-
-            foreach (TabPage tabPage in TPC)
+            foreach (TabPage tabPage in tabControl.TabPages)
             {
-                Control.ControlCollection CC = tabPage.Controls;
-
                 // A checkbox is found only directly on a page or one level inside a GroupBox.
                 // Radio buttons never count, so the Perm/Temp choice alone is not a service. A
                 // checked box counts even when its group box is disabled, and a Select All box
                 // counts like any other.
-                foreach (Control ctl in CC)
+                foreach (Control ctl in tabPage.Controls)
                 {
                     if (ctl is CheckBox)
                     {
