@@ -35,7 +35,7 @@ namespace suppressITFTPApplication
             m_ftpUsername = username;
             m_ftpPassword = password;
             m_enableSSLUpload = enableSSLUpload;
-            // Must stay equal to the divisor of 20 used for the chunk size in UploadFTPFile.
+            // UploadFTPFile cuts the file into this many chunks.
             this.FTPUploadProgBar.Maximum = 20;
             this.FTPUploadProgBar.Minimum = 0;
             this.FTPUploadProgBar.Value = 0;
@@ -114,9 +114,9 @@ namespace suppressITFTPApplication
                 Stream requestStream = m_uploadRequest.GetRequestStream(); //Open request stream
 
                 //Upload chunk size
-                long uploadChunk = (int)Math.Ceiling((Convert.ToDouble(fileSize) / Convert.ToDouble(20)));
-                // The chunk is the file size divided by 20 and rounded up, so there are never more
-                // than 20 writes and the progress position never passes the bar's Maximum. For
+                long uploadChunk = (int)Math.Ceiling((Convert.ToDouble(fileSize) / ftpForm.FTPUploadProgBar.Maximum));
+                // The chunk is the file size divided by the bar's Maximum (20) and rounded up, so
+                // there are never more writes than that and the position never passes it. For
                 // example, 45 bytes gives a chunk of 3, fifteen writes and a final position of 15.
                 long uploadAmount = 0;
                 bool firstPass = true;
@@ -379,7 +379,7 @@ namespace suppressITFTPApplication
             this.ControlBox = true;
             // The last progress write can leave the bar below 20, as with the 45-byte example, so
             // it is filled here.
-            this.FTPUploadProgBar.Value = 20;
+            this.FTPUploadProgBar.Value = this.FTPUploadProgBar.Maximum;
             this.m_uploadComplete = true;
 
             // Write to log for when a job is succesful
