@@ -44,54 +44,54 @@ internal static class welleraPINVOKE {
   private static string Encode(string value) { return new string(s_1252.GetChars(Encoding.UTF8.GetBytes(value ?? ""))); }
 
   public static IntPtr solbelixInputRecord_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
-  public static void solbelixInputRecord_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static string solbelixInputRecord_get(HandleRef jarg1, string jarg2) { throw new NotSupportedException(); }
-  public static void solbelixInputRecord_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
-  public static void solbelixInputRecord_clear(HandleRef jarg1) { Get<Dictionary<string, string>>(jarg1).Clear(); }
+  public static void solbelixInputRecord_destroy(HandleRef handle) { Free(handle); }
+  public static string solbelixInputRecord_get(HandleRef handle, string name) { throw new NotSupportedException(); }
+  public static void solbelixInputRecord_set(HandleRef handle, string name, string value) { Get<Dictionary<string, string>>(handle)[name] = value; }
+  public static void solbelixInputRecord_clear(HandleRef handle) { Get<Dictionary<string, string>>(handle).Clear(); }
 
   public static IntPtr solbelixProcessOptions_create() { return Alloc(new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)); }
-  public static void solbelixProcessOptions_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static string solbelixProcessOptions_get(HandleRef jarg1, string jarg2) { throw new NotSupportedException(); }
-  public static void solbelixProcessOptions_set(HandleRef jarg1, string jarg2, string jarg3) { Get<Dictionary<string, string>>(jarg1)[jarg2] = jarg3; }
+  public static void solbelixProcessOptions_destroy(HandleRef handle) { Free(handle); }
+  public static string solbelixProcessOptions_get(HandleRef handle, string name) { throw new NotSupportedException(); }
+  public static void solbelixProcessOptions_set(HandleRef handle, string name, string value) { Get<Dictionary<string, string>>(handle)[name] = value; }
 
   public static IntPtr solbelixProcessList_create() { return Alloc(new List<KeyValuePair<string, Dictionary<string, string>>>()); }
-  public static void solbelixProcessList_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static void solbelixProcessList_add(HandleRef jarg1, string jarg2, HandleRef jarg3) {
-    Get<List<KeyValuePair<string, Dictionary<string, string>>>>(jarg1).Add(new KeyValuePair<string, Dictionary<string, string>>(jarg2, Get<Dictionary<string, string>>(jarg3)));
+  public static void solbelixProcessList_destroy(HandleRef handle) { Free(handle); }
+  public static void solbelixProcessList_add(HandleRef handle, string processName, HandleRef options) {
+    Get<List<KeyValuePair<string, Dictionary<string, string>>>>(handle).Add(new KeyValuePair<string, Dictionary<string, string>>(processName, Get<Dictionary<string, string>>(options)));
   }
 
   public static IntPtr solbelixProcessResult_create() { return Alloc(new Result()); }
-  public static void solbelixProcessResult_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static int solbelixProcessResult_getStatus(HandleRef jarg1) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getLastError(HandleRef jarg1) { return Get<Result>(jarg1).LastError; }
-  public static uint solbelixProcessResult_getCount(HandleRef jarg1) { return (uint)Get<Result>(jarg1).Records.Count; }
-  public static uint solbelixProcessResult_getFieldCount(HandleRef jarg1, uint jarg2) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getFieldName(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getField__SWIG_0(HandleRef jarg1, uint jarg2, uint jarg3) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getField__SWIG_1(HandleRef jarg1, uint jarg2, string jarg3) { return Encode(Field(Get<Result>(jarg1), jarg2, jarg3)); }
-  public static int solbelixProcessResult_getFieldStatus(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
-  public static int solbelixProcessResult_getFieldConfidence(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getFieldInfo(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
-  public static float solbelixProcessResult_getFieldMatchscore(HandleRef jarg1, uint jarg2, string jarg3) { throw new NotSupportedException(); }
-  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef jarg1, uint jarg2) { throw new NotSupportedException(); }
-  public static string solbelixProcessResult_getAccuracyCode(HandleRef jarg1) { return Get<Result>(jarg1).AccuracyCode; }
+  public static void solbelixProcessResult_destroy(HandleRef handle) { Free(handle); }
+  public static int solbelixProcessResult_getStatus(HandleRef handle) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getLastError(HandleRef handle) { return Get<Result>(handle).LastError; }
+  public static uint solbelixProcessResult_getCount(HandleRef handle) { return (uint)Get<Result>(handle).Records.Count; }
+  public static uint solbelixProcessResult_getFieldCount(HandleRef handle, uint record) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getFieldName(HandleRef handle, uint record, uint field) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getField__SWIG_0(HandleRef handle, uint record, uint field) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getField__SWIG_1(HandleRef handle, uint record, string field) { return Encode(Field(Get<Result>(handle), record, field)); }
+  public static int solbelixProcessResult_getFieldStatus(HandleRef handle, uint record, string field) { throw new NotSupportedException(); }
+  public static int solbelixProcessResult_getFieldConfidence(HandleRef handle, uint record, string field) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getFieldInfo(HandleRef handle, uint record, string field) { throw new NotSupportedException(); }
+  public static float solbelixProcessResult_getFieldMatchscore(HandleRef handle, uint record, string field) { throw new NotSupportedException(); }
+  public static IntPtr solbelixProcessResult_getMatchInfo(HandleRef handle, uint record) { throw new NotSupportedException(); }
+  public static string solbelixProcessResult_getAccuracyCode(HandleRef handle) { return Get<Result>(handle).AccuracyCode; }
 
   public static IntPtr solbelixServer_create() { return Alloc(new Server()); }
-  public static void solbelixServer_destroy(HandleRef jarg1) { Free(jarg1); }
-  public static string solbelixServer_getLastError(HandleRef jarg1) { return Get<Server>(jarg1).LastError; }
-  public static void solbelixServer_close(HandleRef jarg1) { Get<Server>(jarg1).Open = false; }
-  public static void solbelixServer_shutdown(HandleRef jarg1) { Get<Server>(jarg1).Reference.Clear(); }
-  public static int solbelixServer_init(HandleRef jarg1, string jarg2) {
-    Server server = Get<Server>(jarg1);
-    if (!Directory.Exists(jarg2)) {
-      server.LastError = "Reference data folder not found: " + jarg2;
+  public static void solbelixServer_destroy(HandleRef handle) { Free(handle); }
+  public static string solbelixServer_getLastError(HandleRef handle) { return Get<Server>(handle).LastError; }
+  public static void solbelixServer_close(HandleRef handle) { Get<Server>(handle).Open = false; }
+  public static void solbelixServer_shutdown(HandleRef handle) { Get<Server>(handle).Reference.Clear(); }
+  public static int solbelixServer_init(HandleRef handle, string dataPath) {
+    Server server = Get<Server>(handle);
+    if (!Directory.Exists(dataPath)) {
+      server.LastError = "Reference data folder not found: " + dataPath;
       return (int)processStatus.STATUS_ERROR;
     }
-    server.DataPath = jarg2;
+    server.DataPath = dataPath;
     return (int)processStatus.STATUS_OK;
   }
-  public static int solbelixServer_open(HandleRef jarg1) {
-    Server server = Get<Server>(jarg1);
+  public static int solbelixServer_open(HandleRef handle) {
+    Server server = Get<Server>(handle);
     server.Open = server.DataPath != null;
     if (!server.Open)
       server.LastError = "The engine is not initialised.";
@@ -113,11 +113,11 @@ internal static class welleraPINVOKE {
   /// accuracy code is "V" + the verification level (4 premise, 3 thoroughfare, 2 locality, 0 none)
   /// + "-" + the match score.
   /// </summary>
-  public static int solbelixServer_process(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3, HandleRef jarg4) {
-    Server server = Get<Server>(jarg1);
-    var input = Get<Dictionary<string, string>>(jarg2);
-    var processes = Get<List<KeyValuePair<string, Dictionary<string, string>>>>(jarg3);
-    Result result = Get<Result>(jarg4);
+  public static int solbelixServer_process(HandleRef handle, HandleRef inputHandle, HandleRef processListHandle, HandleRef resultHandle) {
+    Server server = Get<Server>(handle);
+    var input = Get<Dictionary<string, string>>(inputHandle);
+    var processes = Get<List<KeyValuePair<string, Dictionary<string, string>>>>(processListHandle);
+    Result result = Get<Result>(resultHandle);
     result.Records.Clear();
     result.AccuracyCode = "";
     result.LastError = "";
