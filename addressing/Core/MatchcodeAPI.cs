@@ -295,7 +295,7 @@ namespace addressing.Core
 
             if (ConnectHandle == 0)
             {
-                throw new System.Exception($@"UK Addressing data failed to startup. Refer to {Path.Combine(addressITKey.GetValue("").ToString(), @"log\matchcode.log")}");
+                throw new System.Exception($@"UK Addressing data failed to startup. Refer to {Path.Combine(addressITPath, @"log\matchcode.log")}");
             }
 
             string[] poolStatus = ClientApi.PoolInfo(ConnectHandle, m_config.GBSettings.ReferenceDatabase, 0);
